@@ -1,0 +1,4 @@
+namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
+{
+    public delegate void OnCurrentWellRunChangedHandler(string oldWell, string newWell, string oldRun, string newRun);
+}

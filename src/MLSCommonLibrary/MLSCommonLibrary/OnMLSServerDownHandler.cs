@@ -1,0 +1,7 @@
+namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
+{
+    /// <summary>
+    /// On server down event proto data.
+    /// </summary>
+    public delegate void OnMLSServerDownHandler();
+}

@@ -1,0 +1,9 @@
+namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
+{
+    public enum TransferType
+    {
+        Single,
+
+        Batch,
+    }
+}

@@ -1,0 +1,4 @@
+namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
+{
+    public delegate void OnCurrentRunChangedHandler(string oldValue, string newValue);
+}
