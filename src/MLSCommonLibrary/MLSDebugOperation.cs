@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Quabetro.Elneto.MRCStd;
+using Elneto.WITS.Common;
 
 namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
 {

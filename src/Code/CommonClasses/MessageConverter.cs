@@ -546,7 +546,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             byte[] bsMessage = new byte[messageLength];
             Buffer.BlockCopy(data, nextReadIndex, bsMessage, 0, messageLength);
 
-            message.MTD = BitConverter.ToUInt16(bsMessage, 0);
+            message.MTD = bsMessage[0];
             int charIndex = 1;
             message.MessageCode = BitConverter.ToUInt16(bsMessage, charIndex);
             charIndex += 2;
@@ -1282,7 +1282,7 @@ int getHistoricalCount, IEnumerable<MessageQueryInfo> infos, uint lastSelectedTi
             List<MessageQueryInfo> infos = GetHistoricalParameters(data, ref dbAddress, ref record, ref description, ref well, ref runNumber, ref start,
             ref end, ref last, ref lastMsg, ref lastDebug, ref lastDebugMsg, ref lastIndex, ref receiveNew, ref getHistoricalCount, ref lastSelectionTime, ref lastSelectionMsg, ref nextReadIndex) as List<MessageQueryInfo>;
 
-            MRCFilterInfo filterInfo = new MRCFilterInfo(dbAddress, record, well, runNumber, description);
+            MRCFilterInfo filterInfo = new MRCFilterInfo(dbAddress, record, description, well, runNumber);
             filterInfo.Start = ObjectUtility.ELSTimeToDateTime(start);
             filterInfo.End = ObjectUtility.ELSTimeToDateTime(end);
             filterInfo.LastReceived = ObjectUtility.ELSTimeToDateTime(last);
