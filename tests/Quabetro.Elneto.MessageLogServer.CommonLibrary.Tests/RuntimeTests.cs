@@ -1,0 +1,108 @@
+using System;
+using System.Threading;
+using Xunit;
+
+namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
+{
+    /// <summary>
+    /// A processor as the server subclasses BaseProcessor: counts its work, which may be switched off or made to fail.
+    /// </summary>
+    internal sealed class CountingProcessor : BaseProcessor
+    {
+        public int Work;
+
+        public volatile bool Valid = true;
+
+        public volatile bool Fail;
+
+        public CountingProcessor()
+            : base(TimeSpan.FromMilliseconds(5))
+        {
+        }
+
+        public bool Running
+        {
+            get { return _innerThread.IsAlive; }
+        }
+
+        protected override string Descendant
+        {
+            get { return "CountingProcessor"; }
+        }
+
+        protected override bool Validate()
+        {
+            return Valid;
+        }
+
+        protected override void DoWork()
+        {
+            Interlocked.Increment(ref Work);
+            if (Fail)
+            {
+                throw new InvalidOperationException("pump offline");
+            }
+        }
+    }
+
+    public class RuntimeTests
+    {
+        [Fact]
+        public void PerformanceCountersReportQueueSizesBetweenStartupAndShutdown()
+        {
+            using (TraceRecorder recorder = new TraceRecorder())
+            {
+                MLSPerformanceCounters.Startup(new[] { typeof(LogMessage), typeof(MRCLogMessage) });
+                MLSPerformanceCounters.Startup(new[] { PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue });
+                MLSPerformanceCounters.ReportQueueSize<LogMessage>(5);
+                MLSPerformanceCounters.ReportQueueSize("MRCLogMessage", 6);
+                MLSPerformanceCounters.ReportQueueSize(PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue, 7);
+                MLSPerformanceCounters.Shutdown();
+                MLSPerformanceCounters.ReportQueueSize<LogMessage>(8);
+                MLSPerformanceCounters.Startup(new[] { PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue });
+                MLSPerformanceCounters.ReportQueueSize(PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue, 9);
+                MLSPerformanceCounters.Shutdown();
+
+                Assert.True(recorder.Has("\\MLS WCF Messaging(LogMessage)\\Current Queue Size = 5"));
+                Assert.True(recorder.Has("\\MLS WCF Messaging(MRCLogMessage)\\Current Queue Size = 6"));
+                Assert.False(recorder.Has("Current Queue Size = 7"));
+                Assert.False(recorder.Has("Current Queue Size = 8"));
+                Assert.True(recorder.Has("\\MLS WCF Messaging(ReceivingQueue)\\Current Queue Size = 9"));
+            }
+        }
+
+        [Fact]
+        public void ProcessorWorksWhileValidAndStopsOnStop()
+        {
+            CountingProcessor processor = new CountingProcessor();
+
+            processor.Start();
+            Assert.True(TraceRecorder.WaitFor(() => processor.Work >= 3));
+
+            processor.Valid = false;
+            Thread.Sleep(50);
+            int work = processor.Work;
+            Thread.Sleep(100);
+            Assert.Equal(work, processor.Work);
+            Assert.True(processor.Running);
+
+            processor.Stop();
+            Assert.True(TraceRecorder.WaitFor(() => !processor.Running));
+        }
+
+        [Fact]
+        public void ProcessorExceptionsGoToTheInternalLogAndTheLoopGoesOn()
+        {
+            CountingProcessor processor = new CountingProcessor { Fail = true };
+
+            using (TraceRecorder recorder = new TraceRecorder())
+            {
+                processor.Start();
+                Assert.True(TraceRecorder.WaitFor(() => processor.Work >= 3));
+                processor.Stop();
+
+                Assert.True(recorder.Has("Error: Exception occurred when processing CountingProcessor: System.InvalidOperationException: pump offline"));
+            }
+        }
+    }
+}
