@@ -23,7 +23,12 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
 
         private static LogMessage Log(int mgcid, MLSMessageTypes type, DebugTypes debug, int code, string text)
         {
-            return new LogMessage { MGCID = mgcid, MessageType = type, DebugType = debug, MessageCode = code, GenerateTime = 1796900000u + (uint)code, Message = text };
+            MGCID source = Lookup(mgcid) ?? new MGCID();
+            return new LogMessage
+            {
+                MGCID = mgcid, MessageType = type, DebugType = debug, MessageCode = code, GenerateTime = 1796900000u + (uint)code, Message = text,
+                AppName = source.App, ComputerName = source.Computer, Key = source.Filter
+            };
         }
 
         private static MessageQueryInfo[] QueryInfos()
@@ -66,10 +71,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         [Fact]
         public void MGCLogMessageRoundTripsWithAppComputerAndKey()
         {
-            LogMessage message = Log(0, MLSMessageTypes.Warning, DebugTypes.True, 1001, "Pump pressure high");
-            message.AppName = "Pump";
-            message.ComputerName = "RIG1";
-            message.Key = "Tool|Read|Gamma";
+            LogMessage message = Log(1, MLSMessageTypes.Warning, DebugTypes.True, 1001, "Pump pressure high");
             LogMessage plain = new LogMessage { MTD = 2, MessageCode = 1001, Message = "", AppName = "A", ComputerName = "B", Key = "C" };
 
             byte[] data = MessageConverter.GetBytes(message).Concat(MessageConverter.GetBytes(plain)).ToArray();
@@ -115,14 +117,6 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
                 Log(2, MLSMessageTypes.Information, DebugTypes.False, 8, "second"),
                 Log(1, MLSMessageTypes.Warning, DebugTypes.False, 9, "third")
             };
-            foreach (LogMessage message in messages)
-            {
-                MGCID mgc = Lookup(message.MGCID);
-                message.AppName = mgc.App;
-                message.ComputerName = mgc.Computer;
-                message.Key = mgc.Filter;
-            }
-
             int index = 0;
             List<LogMessage> plain = MessageConverter.GetLogMessagesFromBytes(MessageConverter.GetBytes(messages), ref index, Lookup);
             int selectedIndex = 0;
@@ -180,9 +174,6 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         public void ConvertAndConvertBackKeepEveryField()
         {
             LogMessage message = Log(2, MLSMessageTypes.Retry, DebugTypes.True, 12, "retrying");
-            message.AppName = "Mixer";
-            message.ComputerName = "RIG2";
-            message.Key = "Mud|Tank";
             message.DBAddress = "INSITE1";
             message.Record = "MLS Log";
             message.Description = "Rig floor";
@@ -347,9 +338,6 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         {
             MLSExportInfo info = new MLSExportInfo("export.csv", 2, FilterInfo());
             LogMessage message = Log(2, MLSMessageTypes.Data, DebugTypes.False, 5, "exported");
-            message.AppName = "Mixer";
-            message.ComputerName = "RIG2";
-            message.Key = "Mud|Tank";
             int index = 0;
 
             MLSExportInfo decodedInfo = MessageConverter.GetexportInfo(MessageConverter.GetBytes(info), ref index);
