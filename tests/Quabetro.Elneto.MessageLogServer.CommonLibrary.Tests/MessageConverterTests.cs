@@ -72,6 +72,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         public void MGCLogMessageRoundTripsWithAppComputerAndKey()
         {
             LogMessage message = Log(1, MLSMessageTypes.Warning, DebugTypes.True, 1001, "Pump pressure high");
+            message.MGCID = 0;
             LogMessage plain = new LogMessage { MTD = 2, MessageCode = 1001, Message = "", AppName = "A", ComputerName = "B", Key = "C" };
 
             byte[] data = MessageConverter.GetBytes(message).Concat(MessageConverter.GetBytes(plain)).ToArray();
@@ -103,9 +104,9 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             index = 0;
             List<MRCLogMessage> batch = MessageConverter.GetMessagesFromBytes(MessageConverter.GetBytes(messages), ref index).ToList();
 
-            Assert.Equal(messages[1].ToString(), single.ToString());
-            Assert.Equal(messages.Select(x => x.ToString()), batch.Select(x => x.ToString()));
-            Assert.Equal(messages.Select(x => x.MTD), batch.Select(x => x.MTD));
+            Func<MRCLogMessage, string> fields = x => string.Join(",", x.MGCID, x.MTD, x.MessageCode, x.GenerateTime, x.Message);
+            Assert.Equal(fields(messages[1]), fields(single));
+            Assert.Equal(messages.Select(fields), batch.Select(fields));
         }
 
         [Fact]

@@ -50,25 +50,22 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         [Fact]
         public void PerformanceCountersReportQueueSizesBetweenStartupAndShutdown()
         {
-            using (TraceRecorder recorder = new TraceRecorder())
-            {
-                MLSPerformanceCounters.Startup(new[] { typeof(LogMessage), typeof(MRCLogMessage) });
-                MLSPerformanceCounters.Startup(new[] { PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue });
-                MLSPerformanceCounters.ReportQueueSize<LogMessage>(5);
-                MLSPerformanceCounters.ReportQueueSize("MRCLogMessage", 6);
-                MLSPerformanceCounters.ReportQueueSize(PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue, 7);
-                MLSPerformanceCounters.Shutdown();
-                MLSPerformanceCounters.ReportQueueSize<LogMessage>(8);
-                MLSPerformanceCounters.Startup(new[] { PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue });
-                MLSPerformanceCounters.ReportQueueSize(PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue, 9);
-                MLSPerformanceCounters.Shutdown();
+            MLSPerformanceCounters.Startup(new[] { typeof(LogMessage), typeof(MRCLogMessage) });
+            MLSPerformanceCounters.Startup(new[] { PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue });
+            MLSPerformanceCounters.ReportQueueSize<LogMessage>(5);
+            MLSPerformanceCounters.ReportQueueSize("MRCLogMessage", 6);
+            MLSPerformanceCounters.ReportQueueSize(PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue, 7);
+            MLSPerformanceCounters.Shutdown();
+            MLSPerformanceCounters.ReportQueueSize<LogMessage>(8);
+            MLSPerformanceCounters.Startup(new[] { PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue });
+            MLSPerformanceCounters.ReportQueueSize(PerformanceCounterConstants.Perf_SourceName_MessageReceivingQueue, 9);
+            MLSPerformanceCounters.Shutdown();
 
-                Assert.True(recorder.Has("\\MLS WCF Messaging(LogMessage)\\Current Queue Size = 5"));
-                Assert.True(recorder.Has("\\MLS WCF Messaging(MRCLogMessage)\\Current Queue Size = 6"));
-                Assert.False(recorder.Has("Current Queue Size = 7"));
-                Assert.False(recorder.Has("Current Queue Size = 8"));
-                Assert.True(recorder.Has("\\MLS WCF Messaging(ReceivingQueue)\\Current Queue Size = 9"));
-            }
+            Assert.True(TraceRecorder.Has("\\MLS WCF Messaging(LogMessage)\\Current Queue Size = 5"));
+            Assert.True(TraceRecorder.Has("\\MLS WCF Messaging(MRCLogMessage)\\Current Queue Size = 6"));
+            Assert.False(TraceRecorder.Has("Current Queue Size = 7"));
+            Assert.False(TraceRecorder.Has("Current Queue Size = 8"));
+            Assert.True(TraceRecorder.Has("\\MLS WCF Messaging(ReceivingQueue)\\Current Queue Size = 9"));
         }
 
         [Fact]
@@ -95,14 +92,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         {
             CountingProcessor processor = new CountingProcessor { Fail = true };
 
-            using (TraceRecorder recorder = new TraceRecorder())
-            {
-                processor.Start();
-                Assert.True(TraceRecorder.WaitFor(() => processor.Work >= 3));
-                processor.Stop();
+            processor.Start();
+            Assert.True(TraceRecorder.WaitFor(() => processor.Work >= 3));
+            processor.Stop();
 
-                Assert.True(recorder.Has("Error: Exception occurred when processing CountingProcessor: System.InvalidOperationException: pump offline"));
-            }
+            Assert.True(TraceRecorder.Has("Error: Exception occurred when processing CountingProcessor: System.InvalidOperationException: pump offline"));
         }
     }
 }

@@ -104,11 +104,8 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             int freePort = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            using (TraceRecorder recorder = new TraceRecorder())
-            {
-                Assert.Null(Send(freePort, Encoding.UTF8.GetBytes("ECHO anybody")));
-                Assert.True(recorder.Has("Error: [Client Socket] Error occurs when try to handle sync socket"));
-            }
+            Assert.Null(Send(freePort, Encoding.UTF8.GetBytes("ECHO anybody")));
+            Assert.True(TraceRecorder.Has("Error: [Client Socket] Error occurs when try to handle sync socket:\n Connection refused"));
         }
     }
 }

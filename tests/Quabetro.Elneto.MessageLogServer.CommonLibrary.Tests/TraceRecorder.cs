@@ -7,30 +7,38 @@ using System.Threading;
 namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
 {
     /// <summary>
-    /// A trace listener, as a host application adds one, recording "EventType: message" while it is alive.
+    /// The trace listener of the test host, named in App.config for Trace and for the "MLS Log" source:
+    /// records every entry as "EventType: message".
     /// </summary>
-    internal sealed class TraceRecorder : TraceListener
+    public sealed class TraceRecorder : TraceListener
     {
-        private readonly List<string> _entries = new List<string>();
+        private static readonly List<string> Entries = new List<string>();
 
-        public TraceRecorder()
+        public static bool Has(string text)
         {
-            Trace.Listeners.Add(this);
+            lock (Entries)
+            {
+                return Entries.Any(x => x.Contains(text));
+            }
         }
 
-        public bool Has(string text)
+        /// <summary>
+        /// Waits at most five seconds for a condition.
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition)
         {
-            lock (_entries)
+            for (int i = 0; i < 500 && !condition(); i++)
             {
-                return _entries.Any(x => x.Contains(text));
+                Thread.Sleep(10);
             }
+            return condition();
         }
 
         public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string message)
         {
-            lock (_entries)
+            lock (Entries)
             {
-                _entries.Add(eventType + ": " + message);
+                Entries.Add(eventType + ": " + message);
             }
         }
 
@@ -45,24 +53,6 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
 
         public override void WriteLine(string message)
         {
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            Trace.Listeners.Remove(this);
-            base.Dispose(disposing);
-        }
-
-        /// <summary>
-        /// Waits at most five seconds for a condition.
-        /// </summary>
-        public static bool WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 500 && !condition(); i++)
-            {
-                Thread.Sleep(10);
-            }
-            return condition();
         }
     }
 }
