@@ -43,15 +43,9 @@ namespace Elneto.Utilities
 
     public static class ElnetoUtils
     {
-        /// <summary>
-        /// The appSettings key of the default InSite server.
-        /// </summary>
-        public const string DefaultInsiteServerKey = "DefaultInsiteServer";
+        private const string DefaultInsiteServerKey = "DefaultInsiteServer";
 
-        /// <summary>
-        /// The appSettings key of the local InSite data path.
-        /// </summary>
-        public const string InsiteDataPathKey = "InsiteDataPath";
+        private const string InsiteDataPathKey = "InsiteDataPath";
 
         private const string StarAssemblyName = "Elneto.Star.LogManagement.LogClient";
 
