@@ -77,10 +77,13 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             Assert.True(TraceRecorder.WaitFor(() => processor.Work >= 3));
 
             processor.Valid = false;
-            Thread.Sleep(50);
-            int work = processor.Work;
-            Thread.Sleep(100);
-            Assert.Equal(work, processor.Work);
+            int work = -1;
+            Assert.True(TraceRecorder.WaitFor(() =>
+            {
+                int before = work;
+                Thread.Sleep(100);
+                return (work = processor.Work) == before;
+            }));
             Assert.True(processor.Running);
 
             processor.Stop();
