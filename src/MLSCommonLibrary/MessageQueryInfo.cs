@@ -96,8 +96,8 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
         public override bool Equals(object obj)
         {
             MessageQueryInfo other = obj as MessageQueryInfo;
-            return other != null && other.MTD == MTD && string.Equals(other.AppName, AppName)
-                && string.Equals(other.ComputerName, ComputerName)
+            return other != null && other.MTD == MTD && StringCompare(other.AppName, AppName)
+                && StringCompare(other.ComputerName, ComputerName)
                 && Convert2KeyString(other.Filter) == Convert2KeyString(Filter);
         }
 

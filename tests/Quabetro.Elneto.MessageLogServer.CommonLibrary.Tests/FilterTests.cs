@@ -228,6 +228,12 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         {
             MRCFilterInfo first = MessageConverterTests.FilterInfo();
             MRCFilterInfo second = MessageConverterTests.FilterInfo();
+            foreach (MRCFilterInfo info in new[] { first, second })
+            {
+                info.QueryInfos[0].ComputerName = null;
+                info.QueryInfos[1].AppName = null;
+            }
+            MessageConverter.GetBytes(first);
 
             Assert.True(first.Equals((object)second));
             Assert.True(first.EqualsExceptBoolean(second));

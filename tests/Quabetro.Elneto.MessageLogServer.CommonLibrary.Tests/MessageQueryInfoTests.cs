@@ -86,6 +86,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
 
             Assert.True(first.Equals(second));
             Assert.Equal(first.GetHashCode(), second.GetHashCode());
+            Assert.True(new MessageQueryInfo { AppName = null, ComputerName = "" }.Equals(new MessageQueryInfo { AppName = "", ComputerName = null }));
 
             second.Filter.Add("Pump");
             Assert.False(first.Equals(second));
