@@ -11,7 +11,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
     {
         private static readonly MGCID[] Mgcs =
         {
-            new MGCID { ID = 1, App = "Pump", Computer = "RIG1", Filter = "Tool|Read" },
+            new MGCID { ID = 1, App = "Pumpe Süd", Computer = "RIG1", Filter = "Tool|Read" },
             new MGCID { ID = 2, App = "Mixer", Computer = "RIG2", Filter = "Mud|Tank" },
             new MGCID { ID = 300, App = "Logger", Computer = "OFFICE", Filter = "ALL" }
         };
@@ -36,16 +36,16 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             return new[]
             {
                 new MessageQueryInfo { AppName = "Pump", ComputerName = "RIG1", Filter = new List<string> { "Tool|Read", "Pump" } },
-                new MessageQueryInfo { AppName = "", ComputerName = "RIG2", MTD = (int)MLSMessageTypes.Error | ((int)DebugTypes.False << 16), Filter = new List<string> { "Mud" } }
+                new MessageQueryInfo { AppName = "", ComputerName = "RIG2", MTD = (int)MLSMessageTypes.Error | ((int)DebugTypes.False << 16), Filter = new List<string> { "Spülung" } }
             };
         }
 
         internal static MRCFilterInfo FilterInfo()
         {
-            return new MRCFilterInfo("INSITE1", "MLS Log", "Rig floor", "Well A", "Run 2", QueryInfos())
+            return new MRCFilterInfo("INSITE1", "MLS Log", "Bohrbühne", "Well A", "Run 2", QueryInfos())
             {
                 LastReceived = new DateTime(2026, 12, 1, 8, 30, 0),
-                LastReceivedMessage = "last",
+                LastReceivedMessage = "Pumpe läuft",
                 LastDebugReceived = new DateTime(2026, 12, 1, 9, 0, 0),
                 LastDebugReceivedMessage = "last debug",
                 LastIndexInAdi = 42,
@@ -71,7 +71,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         [Fact]
         public void MGCLogMessageRoundTripsWithAppComputerAndKey()
         {
-            LogMessage message = Log(1, MLSMessageTypes.Warning, DebugTypes.True, 1001, "Pump pressure high");
+            LogMessage message = Log(1, MLSMessageTypes.Warning, DebugTypes.True, 1001, "Pumpendruck über Grenzwert");
             message.MGCID = 0;
             LogMessage plain = new LogMessage { MTD = 2, MessageCode = 1001, Message = "", AppName = "A", ComputerName = "B", Key = "C" };
 
@@ -94,7 +94,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         {
             MRCLogMessage[] messages =
             {
-                MessageConverter.Convert<LogMessage, MRCLogMessage>(Log(1, MLSMessageTypes.Error, DebugTypes.False, 7, "first")),
+                MessageConverter.Convert<LogMessage, MRCLogMessage>(Log(1, MLSMessageTypes.Error, DebugTypes.False, 7, "Druck über Grenzwert")),
                 MessageConverter.Convert<LogMessage, MRCLogMessage>(Log(2, MLSMessageTypes.Data, DebugTypes.True, 8, "second")),
                 MessageConverter.Convert<LogMessage, MRCLogMessage>(Log(300, MLSMessageTypes.Success, DebugTypes.False, 9, null))
             };
@@ -115,7 +115,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             List<LogMessage> messages = new List<LogMessage>
             {
                 Log(1, MLSMessageTypes.Error, DebugTypes.True, 7, "first"),
-                Log(2, MLSMessageTypes.Information, DebugTypes.False, 8, "second"),
+                Log(2, MLSMessageTypes.Information, DebugTypes.False, 8, "Spülung läuft"),
                 Log(1, MLSMessageTypes.Warning, DebugTypes.False, 9, "third")
             };
             int index = 0;
@@ -124,7 +124,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             uint selectedTime = 0;
             string selectedMessage = null;
             List<LogMessage> selected = MessageConverter.GetLogMessagesFromBytes(
-                MessageConverter.GetBytes(messages, 1796900008u, "second"), ref selectedIndex, Lookup, ref selectedTime, ref selectedMessage);
+                MessageConverter.GetBytes(messages, 1796900008u, "ausgewählt"), ref selectedIndex, Lookup, ref selectedTime, ref selectedMessage);
 
             for (int i = 0; i < messages.Count; i++)
             {
@@ -132,7 +132,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
                 AssertSame(messages[i], selected[i]);
             }
             Assert.Equal(1796900008u, selectedTime);
-            Assert.Equal("second", selectedMessage);
+            Assert.Equal("ausgewählt", selectedMessage);
         }
 
         [Fact]
@@ -177,7 +177,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             LogMessage message = Log(2, MLSMessageTypes.Retry, DebugTypes.True, 12, "retrying");
             message.DBAddress = "INSITE1";
             message.Record = "MLS Log";
-            message.Description = "Rig floor";
+            message.Description = "Bohrbühne";
             message.WellName = "Well A";
             message.RunNumber = "2";
 
@@ -185,7 +185,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             LogMessage back = MessageConverter.ConvertBack<MRCLogMessage, LogMessage>(converted, Lookup);
 
             AssertSame(message, back);
-            Assert.Equal(new[] { "Mixer", "RIG2", "Mud|Tank", "INSITE1", "MLS Log", "Rig floor", "Well A", "2" },
+            Assert.Equal(new[] { "Mixer", "RIG2", "Mud|Tank", "INSITE1", "MLS Log", "Bohrbühne", "Well A", "2" },
                 new[] { converted.AppName, converted.ComputerName, converted.Key, back.DBAddress, back.Record, back.Description, back.WellName, back.RunNumber });
             Assert.Equal(message.MTD, converted.MTD);
             Assert.Null(MessageConverter.ConvertBack<MRCLogMessage, LogMessage>(new MRCLogMessage { MGCID = 99 }, Lookup));
@@ -217,7 +217,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         [Fact]
         public void CommonTextCodesRoundTripAloneAndAsATable()
         {
-            CommonCode[] codes = { new CommonCode { ID = 70000, Text = "Pump started" }, new CommonCode { ID = 2, Text = "Mud tank low" } };
+            CommonCode[] codes = { new CommonCode { ID = 70000, Text = "Pump started" }, new CommonCode { ID = 2, Text = "Spülungstank leer" } };
             int index = 0;
 
             CommonCode single = MessageConverter.GetCommonCodeFromBytes(MessageConverter.GetBytes(codes[0]), ref index);
@@ -241,7 +241,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
 
             Assert.Equal(DateTime.MinValue, decoded.Start);
             Assert.Equal(DateTime.MaxValue, decoded.End);
-            Assert.Equal(new[] { "Rig floor", "Well A", "Run 2" }, new[] { decoded.Description, decoded.WellName, decoded.RunNumber });
+            Assert.Equal(new[] { "Bohrbühne", "Well A", "Run 2" }, new[] { decoded.Description, decoded.WellName, decoded.RunNumber });
             Assert.True(filterInfo.Equals(decoded));
         }
 
@@ -253,10 +253,10 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             int index = 0;
 
             List<MessageQueryInfo> infos = MessageConverter.GetDEXHistoricalParameters(
-                MessageConverter.GetBytes("MLS Log", "Rig floor", "Well A", "Run 2", true, QueryInfos()),
+                MessageConverter.GetBytes("MLS Log", "Bohrbühne", "Well A", "Run 2", true, QueryInfos()),
                 ref record, ref description, ref well, ref run, ref receiveNew, ref index).ToList();
 
-            Assert.Equal(new[] { "MLS Log", "Rig floor", "Well A", "Run 2" }, new[] { record, description, well, run });
+            Assert.Equal(new[] { "MLS Log", "Bohrbühne", "Well A", "Run 2" }, new[] { record, description, well, run });
             Assert.True(receiveNew);
             Assert.Equal(QueryInfos(), infos);
         }
@@ -268,25 +268,25 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             int lastID = 0;
             int index = 0;
 
-            MessageConverter.GetHandShakeParameters(MessageConverter.GetBytes("INSITE1", "MLS Log", "Rig floor", "Well A", "Run 2", 321),
+            MessageConverter.GetHandShakeParameters(MessageConverter.GetBytes("INSITE1", "MLS Log", "Bohrbühne", "Well A", "Run 2", 321),
                 ref server, ref record, ref description, ref well, ref run, ref lastID, ref index);
-            Assert.Equal(new[] { "INSITE1", "MLS Log", "Rig floor", "Well A", "Run 2" }, new[] { server, record, description, well, run });
+            Assert.Equal(new[] { "INSITE1", "MLS Log", "Bohrbühne", "Well A", "Run 2" }, new[] { server, record, description, well, run });
             Assert.Equal(321, lastID);
 
             index = 0;
-            MessageConverter.GetHandShakeForCommonCodeParameters(MessageConverter.GetBytesForCommonCode("INSITE2", "R", "D", "W", "3", 123456),
+            MessageConverter.GetHandShakeForCommonCodeParameters(MessageConverter.GetBytesForCommonCode("INSITE2", "R", "Ü", "W", "3", 123456),
                 ref server, ref record, ref description, ref well, ref run, ref lastID, ref index);
-            Assert.Equal(new[] { "INSITE2", "R", "D", "W", "3" }, new[] { server, record, description, well, run });
+            Assert.Equal(new[] { "INSITE2", "R", "Ü", "W", "3" }, new[] { server, record, description, well, run });
             Assert.Equal(123456, lastID);
         }
 
         [Fact]
         public void StringListRoundTrips()
         {
-            List<string> keys = new List<string> { "Tool|Read", "Pump", "Mud|Tank|Level" };
+            List<string> keys = new List<string> { "Tool|Read", "", "Spülung", "Mud|Tank|Level" };
             int index = 0;
 
-            Assert.Equal(keys, MessageConverter.GetStringListFromBytes(MessageConverter.GetBytes(keys), ref index));
+            Assert.Equal(keys.Where(x => x != ""), MessageConverter.GetStringListFromBytes(MessageConverter.GetBytes(keys), ref index));
             index = 0;
             Assert.Null(MessageConverter.GetStringListFromBytes(MessageConverter.GetBytes(new List<string>()), ref index));
         }
@@ -296,14 +296,14 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         {
             MRCHistoricalSummaryInfo info = new MRCHistoricalSummaryInfo(new List<MRCIndexer>
             {
-                new MRCIndexer(1796900100u, 0, 1796900000u, "first of page 0", 99u, DebugTypes.False, "last of page 0", 100),
-                new MRCIndexer(1796900300u, 1, 1796900200u, "first of page 1", 199u, DebugTypes.True, "last of page 1", 100)
-            }, 200) { SelectedTimeStamp = 1796900150u, SelectedMessage = "selected", SelectItemIndex = 150u };
+                new MRCIndexer(1796900100u, 0, 1796900000u, "Pumpe läuft", 99u, DebugTypes.False, "last of page 0", 100),
+                new MRCIndexer(1796900300u, 1, 1796900200u, "first of page 1", 199u, DebugTypes.True, "Pumpe hält", 100)
+            }, 200) { SelectedTimeStamp = 1796900150u, SelectedMessage = "ausgewählt", SelectItemIndex = 150u };
             int index = 0;
 
             MRCHistoricalSummaryInfo decoded = MessageConverter.GetHistoricalSummaryInfo(MessageConverter.GetBytes(info), ref index);
 
-            Assert.Equal(new object[] { 200, 1796900150u, "selected", 150u }, new object[] { decoded.TotalCount, decoded.SelectedTimeStamp, decoded.SelectedMessage, decoded.SelectItemIndex });
+            Assert.Equal(new object[] { 200, 1796900150u, "ausgewählt", 150u }, new object[] { decoded.TotalCount, decoded.SelectedTimeStamp, decoded.SelectedMessage, decoded.SelectItemIndex });
             Assert.Equal(
                 info.Indexers.Select(x => string.Join(",", x.DateTime, x.PageIndex, x.FirstDateTime, x.FirstMessage, x.LastIndex, x.DebugType, x.Message, x.Count)),
                 decoded.Indexers.Select(x => string.Join(",", x.DateTime, x.PageIndex, x.FirstDateTime, x.FirstMessage, x.LastIndex, x.DebugType, x.Message, x.Count)));
@@ -316,7 +316,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             MLSSearchResult result = new MLSSearchResult("pressure", FilterInfo(), new List<MLSSearchMatchedItem>
             {
                 new MLSSearchMatchedItem(3, 1796900003u, 1001, "pressure high"),
-                new MLSSearchMatchedItem(8, 1796900008u, 1002, "pressure low")
+                new MLSSearchMatchedItem(8, 1796900008u, 1002, "Druck über Grenzwert")
             }) { SearchTimeStamp = 1796900000u, SearchCondition = 2, MatchCase = false, MatchWholeWord = true, IsFinised = false };
             int index = 0;
 
@@ -337,19 +337,19 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         [Fact]
         public void ExportInfoAndMessagesRoundTrip()
         {
-            MLSExportInfo info = new MLSExportInfo("export.csv", 2, FilterInfo());
+            MLSExportInfo info = new MLSExportInfo("Export März.csv", 2, FilterInfo());
             LogMessage message = Log(2, MLSMessageTypes.Data, DebugTypes.False, 5, "exported");
             int index = 0;
 
             MLSExportInfo decodedInfo = MessageConverter.GetexportInfo(MessageConverter.GetBytes(info), ref index);
             index = 0;
             MLSExportMessages decodedMessages = MessageConverter.GetExportMessages(
-                MessageConverter.GetBytes(new MLSExportMessages("export.csv", 2, new List<LogMessage> { message }, true)), ref index, Lookup);
+                MessageConverter.GetBytes(new MLSExportMessages("Export März.csv", 2, new List<LogMessage> { message }, true)), ref index, Lookup);
 
-            Assert.Equal("export.csv", decodedInfo.ExportFileName);
+            Assert.Equal("Export März.csv", decodedInfo.ExportFileName);
             Assert.Equal(2, decodedInfo.ExportFileType);
             Assert.True(info.FilterInfo.Equals(decodedInfo.FilterInfo));
-            Assert.Equal(new object[] { "export.csv", 2, true }, new object[] { decodedMessages.ExportFileName, decodedMessages.ExportFileType, decodedMessages.IsFinised });
+            Assert.Equal(new object[] { "Export März.csv", 2, true }, new object[] { decodedMessages.ExportFileName, decodedMessages.ExportFileType, decodedMessages.IsFinised });
             AssertSame(message, decodedMessages.Messages.Single());
         }
     }

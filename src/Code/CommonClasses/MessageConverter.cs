@@ -28,7 +28,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             {
                 data.Message = "";
             }
-            int messageLength = 11 + data.Message.Length;
+            int messageLength = 11 + Encoding.UTF8.GetByteCount(data.Message);
             byte[] bytesData = new byte[2 + messageLength];
 
             Buffer.BlockCopy(BitConverter.GetBytes(messageLength), 0, bytesData, 0, 2);
@@ -36,8 +36,8 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             Buffer.BlockCopy(BitConverter.GetBytes(data.MTD), 0, bytesData, 4, 1);
             Buffer.BlockCopy(BitConverter.GetBytes(data.MessageCode), 0, bytesData, 5, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(data.GenerateTime), 0, bytesData, 7, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes(data.Message.Length), 0, bytesData, 11, 2);
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, 13, data.Message.Length);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Message)), 0, bytesData, 11, 2);
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, 13, Encoding.UTF8.GetByteCount(data.Message));
             return bytesData;
         }
         /// <summary>
@@ -89,7 +89,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 {
                     data.Message = "";
                 }
-                int messageLength1 = 11 + data.Message.Length;
+                int messageLength1 = 11 + Encoding.UTF8.GetByteCount(data.Message);
                 byte[] bytesData = new byte[2 + messageLength1];
 
                 Buffer.BlockCopy(BitConverter.GetBytes(messageLength1), 0, bytesData, 0, 2);
@@ -97,8 +97,8 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 Buffer.BlockCopy(BitConverter.GetBytes(data.MTD), 0, bytesData, 4, 1);
                 Buffer.BlockCopy(BitConverter.GetBytes(data.MessageCode), 0, bytesData, 5, 2);
                 Buffer.BlockCopy(BitConverter.GetBytes(data.GenerateTime), 0, bytesData, 7, 4);
-                Buffer.BlockCopy(BitConverter.GetBytes(data.Message.Length), 0, bytesData, 11, 2);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, 13, data.Message.Length);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Message)), 0, bytesData, 11, 2);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, 13, Encoding.UTF8.GetByteCount(data.Message));
                 byteList.AddRange(bytesData);
                 messageLength += messageLength1;
             }
@@ -135,7 +135,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 {
                     data.Message = "";
                 }
-                int messageLength1 = 11 + data.Message.Length;
+                int messageLength1 = 11 + Encoding.UTF8.GetByteCount(data.Message);
                 byte[] bytesData = new byte[2 + messageLength1];
 
                 Buffer.BlockCopy(BitConverter.GetBytes(messageLength1), 0, bytesData, 0, 2);
@@ -143,8 +143,8 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 Buffer.BlockCopy(BitConverter.GetBytes(data.MTD), 0, bytesData, 4, 1);
                 Buffer.BlockCopy(BitConverter.GetBytes(data.MessageCode), 0, bytesData, 5, 2);
                 Buffer.BlockCopy(BitConverter.GetBytes(data.GenerateTime), 0, bytesData, 7, 4);
-                Buffer.BlockCopy(BitConverter.GetBytes(data.Message.Length), 0, bytesData, 11, 2);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, 13, data.Message.Length);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Message)), 0, bytesData, 11, 2);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, 13, Encoding.UTF8.GetByteCount(data.Message));
                 byteList.AddRange(bytesData);
                 messageLength += messageLength1;
             }
@@ -177,7 +177,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 {
                     data.Message = "";
                 }
-                int messageLength1 = 11 + data.Message.Length;
+                int messageLength1 = 11 + Encoding.UTF8.GetByteCount(data.Message);
                 byte[] bytesData = new byte[2 + messageLength1];
 
                 Buffer.BlockCopy(BitConverter.GetBytes(messageLength1), 0, bytesData, 0, 2);
@@ -191,19 +191,19 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 charIndex += 2;
                 Buffer.BlockCopy(BitConverter.GetBytes(data.GenerateTime), 0, bytesData, charIndex, 4);
                 charIndex += 4;
-                Buffer.BlockCopy(BitConverter.GetBytes(data.Message.Length), 0, bytesData, charIndex, 2);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Message)), 0, bytesData, charIndex, 2);
                 charIndex += 2;
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, charIndex, data.Message.Length);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, charIndex, Encoding.UTF8.GetByteCount(data.Message));
                 byteList.AddRange(bytesData);
                 messageLength += messageLength1;
             }
 
-            byte[] selectMsgBsData = new byte[selectedMsg.Length];
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(selectedMsg), 0, selectMsgBsData, 0, selectedMsg.Length);
+            byte[] selectMsgBsData = new byte[Encoding.UTF8.GetByteCount(selectedMsg)];
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(selectedMsg), 0, selectMsgBsData, 0, Encoding.UTF8.GetByteCount(selectedMsg));
             byteList.InsertRange(0, selectMsgBsData);
 
             byte[] selectMsgLenBsData = new byte[2];
-            Buffer.BlockCopy(BitConverter.GetBytes(selectedMsg.Length), 0, selectMsgLenBsData, 0, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(selectedMsg)), 0, selectMsgLenBsData, 0, 2);
             byteList.InsertRange(0, selectMsgLenBsData);
 
             byte[] selectTimeBsData = new byte[4];
@@ -495,7 +495,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             {
                 data.Message = "";
             }
-            int byteLength = 12 + data.Message.Length + data.AppName.Length + data.ComputerName.Length + data.Key.Length;
+            int byteLength = 12 + Encoding.UTF8.GetByteCount(data.Message) + Encoding.UTF8.GetByteCount(data.AppName) + Encoding.UTF8.GetByteCount(data.ComputerName) + Encoding.UTF8.GetByteCount(data.Key);
 
             byte[] bytesData = new byte[2 + byteLength];
 
@@ -507,23 +507,23 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             startIndex += 2;
             Buffer.BlockCopy(BitConverter.GetBytes(data.GenerateTime), 0, bytesData, startIndex, 4);
             startIndex += 4;
-            Buffer.BlockCopy(BitConverter.GetBytes(data.Message.Length), 0, bytesData, startIndex, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Message)), 0, bytesData, startIndex, 2);
             startIndex += 2;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, startIndex, data.Message.Length);
-            startIndex += data.Message.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(data.Message));
+            startIndex += Encoding.UTF8.GetByteCount(data.Message);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(data.AppName.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.AppName)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.AppName), 0, bytesData, startIndex, data.AppName.Length);
-            startIndex += data.AppName.Length;
-            Buffer.BlockCopy(BitConverter.GetBytes(data.ComputerName.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.AppName), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(data.AppName));
+            startIndex += Encoding.UTF8.GetByteCount(data.AppName);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.ComputerName)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.ComputerName), 0, bytesData, startIndex, data.ComputerName.Length);
-            startIndex += data.ComputerName.Length;
-            Buffer.BlockCopy(BitConverter.GetBytes(data.Key.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.ComputerName), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(data.ComputerName));
+            startIndex += Encoding.UTF8.GetByteCount(data.ComputerName);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Key)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Key), 0, bytesData, startIndex, data.Key.Length);
-            startIndex += data.Key.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Key), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(data.Key));
+            startIndex += Encoding.UTF8.GetByteCount(data.Key);
 
             return bytesData;
         }
@@ -610,18 +610,18 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 data.Filter = "";
             }
 
-            int messageLength = 5 + data.App.Length + data.Computer.Length + data.Filter.Length;
+            int messageLength = 5 + Encoding.UTF8.GetByteCount(data.App) + Encoding.UTF8.GetByteCount(data.Computer) + Encoding.UTF8.GetByteCount(data.Filter);
             byte[] bytesData = new byte[2 + messageLength];
 
             Buffer.BlockCopy(BitConverter.GetBytes(messageLength), 0, bytesData, 0, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(data.ID), 0, bytesData, 2, 2);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(data.App.Length), 0, bytesData, 4, 1);
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.App), 0, bytesData, 5, data.App.Length);
-            Buffer.BlockCopy(BitConverter.GetBytes(data.Computer.Length), 0, bytesData, 5 + data.App.Length, 1);
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Computer), 0, bytesData, 5 + data.App.Length + 1, data.Computer.Length);
-            Buffer.BlockCopy(BitConverter.GetBytes(data.Filter.Length), 0, bytesData, 5 + data.App.Length + 1 + data.Computer.Length, 1);
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Filter), 0, bytesData, 5 + data.App.Length + 1 + data.Computer.Length + 1, data.Filter.Length);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.App)), 0, bytesData, 4, 1);
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.App), 0, bytesData, 5, Encoding.UTF8.GetByteCount(data.App));
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Computer)), 0, bytesData, 5 + Encoding.UTF8.GetByteCount(data.App), 1);
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Computer), 0, bytesData, 5 + Encoding.UTF8.GetByteCount(data.App) + 1, Encoding.UTF8.GetByteCount(data.Computer));
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Filter)), 0, bytesData, 5 + Encoding.UTF8.GetByteCount(data.App) + 1 + Encoding.UTF8.GetByteCount(data.Computer), 1);
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Filter), 0, bytesData, 5 + Encoding.UTF8.GetByteCount(data.App) + 1 + Encoding.UTF8.GetByteCount(data.Computer) + 1, Encoding.UTF8.GetByteCount(data.Filter));
             
             return bytesData;
         }
@@ -692,18 +692,18 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                     data.Filter = "";
                 }
 
-                int messageLength2 = 5 + data.App.Length + data.Computer.Length + data.Filter.Length;
+                int messageLength2 = 5 + Encoding.UTF8.GetByteCount(data.App) + Encoding.UTF8.GetByteCount(data.Computer) + Encoding.UTF8.GetByteCount(data.Filter);
                 byte[] bytesData = new byte[2 + messageLength2];
 
                 Buffer.BlockCopy(BitConverter.GetBytes(messageLength2), 0, bytesData, messageLength1, 2);
                 Buffer.BlockCopy(BitConverter.GetBytes(data.ID), 0, bytesData, 2 + messageLength1, 2);
 
-                Buffer.BlockCopy(BitConverter.GetBytes(data.App.Length), 0, bytesData, 4 + messageLength1, 1);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.App), 0, bytesData, 5 + messageLength1, data.App.Length);
-                Buffer.BlockCopy(BitConverter.GetBytes(data.Computer.Length), 0, bytesData, 5 + data.App.Length + messageLength1, 1);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Computer), 0, bytesData, 5 + data.App.Length + 1 + messageLength1, data.Computer.Length);
-                Buffer.BlockCopy(BitConverter.GetBytes(data.Filter.Length), 0, bytesData, 5 + data.App.Length + 1 + data.Computer.Length + messageLength1, 1);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Filter), 0, bytesData, 5 + data.App.Length + 1 + data.Computer.Length + 1 + messageLength1, data.Filter.Length);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.App)), 0, bytesData, 4 + messageLength1, 1);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.App), 0, bytesData, 5 + messageLength1, Encoding.UTF8.GetByteCount(data.App));
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Computer)), 0, bytesData, 5 + Encoding.UTF8.GetByteCount(data.App) + messageLength1, 1);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Computer), 0, bytesData, 5 + Encoding.UTF8.GetByteCount(data.App) + 1 + messageLength1, Encoding.UTF8.GetByteCount(data.Computer));
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Filter)), 0, bytesData, 5 + Encoding.UTF8.GetByteCount(data.App) + 1 + Encoding.UTF8.GetByteCount(data.Computer) + messageLength1, 1);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Filter), 0, bytesData, 5 + Encoding.UTF8.GetByteCount(data.App) + 1 + Encoding.UTF8.GetByteCount(data.Computer) + 1 + messageLength1, Encoding.UTF8.GetByteCount(data.Filter));
                 byteList.AddRange(bytesData);
                 messageLength += messageLength2;
             }
@@ -787,14 +787,14 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             {
                 throw new ArgumentNullException("Common text code data is null.");
             }
-            int messageLength = 6 + data.Text.Length;
+            int messageLength = 6 + Encoding.UTF8.GetByteCount(data.Text);
             byte[] bytesData = new byte[2 + messageLength];
 
             Buffer.BlockCopy(BitConverter.GetBytes(messageLength), 0, bytesData, 0, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(data.ID), 0, bytesData, 2, 4);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(data.Text.Length), 0, bytesData, 6, 2);
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Text), 0, bytesData, 8, data.Text.Length);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Text)), 0, bytesData, 6, 2);
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Text), 0, bytesData, 8, Encoding.UTF8.GetByteCount(data.Text));
 
             return bytesData;
         }
@@ -844,14 +844,14 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 {
                     return new byte[2]; // end
                 }
-                int messageLength2 = 6 + data.Text.Length;
+                int messageLength2 = 6 + Encoding.UTF8.GetByteCount(data.Text);
                 byte[] bytesData = new byte[2 + messageLength2];
 
                 Buffer.BlockCopy(BitConverter.GetBytes(messageLength2), 0, bytesData, messageLength1, 2);
                 Buffer.BlockCopy(BitConverter.GetBytes(data.ID), 0, bytesData, 2 + messageLength1, 4);
 
-                Buffer.BlockCopy(BitConverter.GetBytes(data.Text.Length), 0, bytesData, 6 + messageLength1, 2);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Text), 0, bytesData, 8 + messageLength1, data.Text.Length);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Text)), 0, bytesData, 6 + messageLength1, 2);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Text), 0, bytesData, 8 + messageLength1, Encoding.UTF8.GetByteCount(data.Text));
 
                 byteList.AddRange(bytesData);
                 messageLength += messageLength2;
@@ -1095,9 +1095,9 @@ int getHistoricalCount, IEnumerable<MessageQueryInfo> infos, uint lastSelectedTi
                 lastSelectedMessage = "";
             }
 
-            int ownerLength = 5 + dbAddress.Length + well.Length + record.Length +
-                description.Length + lastDebugMsg.Length + lastMsg.Length + runNumber.Length + 4/*start*/
-                + 4/*end*/ + 2/*last*/ + 4/*lastdebug*/ + 2/*lastdebugmsg*/ + 4 + 1 + 4 + 4 + lastSelectedMessage.Length + 4/*lastSelectedtime*/
+            int ownerLength = 5 + Encoding.UTF8.GetByteCount(dbAddress) + Encoding.UTF8.GetByteCount(well) + Encoding.UTF8.GetByteCount(record) +
+                Encoding.UTF8.GetByteCount(description) + Encoding.UTF8.GetByteCount(lastDebugMsg) + Encoding.UTF8.GetByteCount(lastMsg) + Encoding.UTF8.GetByteCount(runNumber) + 4/*start*/
+                + 4/*end*/ + 2/*last*/ + 4/*lastdebug*/ + 2/*lastdebugmsg*/ + 4 + 1 + 4 + 4 + Encoding.UTF8.GetByteCount(lastSelectedMessage) + 4/*lastSelectedtime*/
                  + 2; ;
 
             int messageLength = ownerLength + bsInfos.Length;
@@ -1110,30 +1110,30 @@ int getHistoricalCount, IEnumerable<MessageQueryInfo> infos, uint lastSelectedTi
 
             int startIndex = 4;
 
-            Buffer.BlockCopy(BitConverter.GetBytes(dbAddress.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(dbAddress)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(dbAddress), 0, bytesData, startIndex, dbAddress.Length);
-            startIndex += dbAddress.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(dbAddress), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(dbAddress));
+            startIndex += Encoding.UTF8.GetByteCount(dbAddress);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(record.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(record)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(record), 0, bytesData, startIndex, record.Length);
-            startIndex += record.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(record), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(record));
+            startIndex += Encoding.UTF8.GetByteCount(record);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(description.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(description)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(description), 0, bytesData, startIndex, description.Length);
-            startIndex += description.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(description), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(description));
+            startIndex += Encoding.UTF8.GetByteCount(description);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(well.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(well)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(well), 0, bytesData, startIndex, well.Length);
-            startIndex += well.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(well), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(well));
+            startIndex += Encoding.UTF8.GetByteCount(well);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(runNumber.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(runNumber)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(runNumber), 0, bytesData, startIndex, runNumber.Length);
-            startIndex += runNumber.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(runNumber), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(runNumber));
+            startIndex += Encoding.UTF8.GetByteCount(runNumber);
 
 
             Buffer.BlockCopy(BitConverter.GetBytes(start), 0, bytesData, startIndex, 4);
@@ -1142,17 +1142,17 @@ int getHistoricalCount, IEnumerable<MessageQueryInfo> infos, uint lastSelectedTi
             startIndex += 4;
             Buffer.BlockCopy(BitConverter.GetBytes(last), 0, bytesData, startIndex, 4);
             startIndex += 4;
-            Buffer.BlockCopy(BitConverter.GetBytes(lastMsg.Length), 0, bytesData, startIndex, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(lastMsg)), 0, bytesData, startIndex, 2);
             startIndex += 2;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(lastMsg), 0, bytesData, startIndex, lastMsg.Length);
-            startIndex += lastMsg.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(lastMsg), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(lastMsg));
+            startIndex += Encoding.UTF8.GetByteCount(lastMsg);
 
             Buffer.BlockCopy(BitConverter.GetBytes(lastDebug), 0, bytesData, startIndex, 4);
             startIndex += 4;
-            Buffer.BlockCopy(BitConverter.GetBytes(lastDebugMsg.Length), 0, bytesData, startIndex, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(lastDebugMsg)), 0, bytesData, startIndex, 2);
             startIndex += 2;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(lastDebugMsg), 0, bytesData, startIndex, lastDebugMsg.Length);
-            startIndex += lastDebugMsg.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(lastDebugMsg), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(lastDebugMsg));
+            startIndex += Encoding.UTF8.GetByteCount(lastDebugMsg);
 
             Buffer.BlockCopy(BitConverter.GetBytes(lastIndex), 0, bytesData, startIndex, 4);
             startIndex += 4;
@@ -1164,10 +1164,10 @@ int getHistoricalCount, IEnumerable<MessageQueryInfo> infos, uint lastSelectedTi
 
             Buffer.BlockCopy(BitConverter.GetBytes(lastSelectedTime), 0, bytesData, startIndex, 4);
             startIndex += 4;
-            Buffer.BlockCopy(BitConverter.GetBytes(lastSelectedMessage.Length), 0, bytesData, startIndex, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(lastSelectedMessage)), 0, bytesData, startIndex, 2);
             startIndex += 2;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(lastSelectedMessage), 0, bytesData, startIndex, lastSelectedMessage.Length);
-            startIndex += lastSelectedMessage.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(lastSelectedMessage), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(lastSelectedMessage));
+            startIndex += Encoding.UTF8.GetByteCount(lastSelectedMessage);
 
             Buffer.BlockCopy(BitConverter.GetBytes(bsInfos.Length), 0, bytesData, startIndex, 2);
             startIndex += 2;
@@ -1234,17 +1234,17 @@ int getHistoricalCount, IEnumerable<MessageQueryInfo> infos, uint lastSelectedTi
                     keys = "";
                 }
 
-                int messageLength2 = 7 + data.AppName.Length + data.ComputerName.Length + keys.Length;
+                int messageLength2 = 7 + Encoding.UTF8.GetByteCount(data.AppName) + Encoding.UTF8.GetByteCount(data.ComputerName) + Encoding.UTF8.GetByteCount(keys);
                 byte[] bytesData = new byte[2 + messageLength2];
 
                 Buffer.BlockCopy(BitConverter.GetBytes(messageLength2), 0, bytesData, messageLength1, 2);
                 Buffer.BlockCopy(BitConverter.GetBytes(data.MTD), 0, bytesData, 2 + messageLength1, 4);
-                Buffer.BlockCopy(BitConverter.GetBytes(data.AppName.Length), 0, bytesData, 6 + messageLength1, 1);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.AppName), 0, bytesData, 7 + messageLength1, data.AppName.Length);
-                Buffer.BlockCopy(BitConverter.GetBytes(data.ComputerName.Length), 0, bytesData, 7 + data.AppName.Length + messageLength1, 1);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.ComputerName), 0, bytesData, 7 + data.AppName.Length + 1 + messageLength1, data.ComputerName.Length);
-                Buffer.BlockCopy(BitConverter.GetBytes(keys.Length), 0, bytesData, 7 + data.AppName.Length + 1 + data.ComputerName.Length + messageLength1, 1);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(keys), 0, bytesData, 7 + data.AppName.Length + 1 + data.ComputerName.Length + 1 + messageLength1, keys.Length);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.AppName)), 0, bytesData, 6 + messageLength1, 1);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.AppName), 0, bytesData, 7 + messageLength1, Encoding.UTF8.GetByteCount(data.AppName));
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.ComputerName)), 0, bytesData, 7 + Encoding.UTF8.GetByteCount(data.AppName) + messageLength1, 1);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.ComputerName), 0, bytesData, 7 + Encoding.UTF8.GetByteCount(data.AppName) + 1 + messageLength1, Encoding.UTF8.GetByteCount(data.ComputerName));
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(keys)), 0, bytesData, 7 + Encoding.UTF8.GetByteCount(data.AppName) + 1 + Encoding.UTF8.GetByteCount(data.ComputerName) + messageLength1, 1);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(keys), 0, bytesData, 7 + Encoding.UTF8.GetByteCount(data.AppName) + 1 + Encoding.UTF8.GetByteCount(data.ComputerName) + 1 + messageLength1, Encoding.UTF8.GetByteCount(keys));
                 byteList.AddRange(bytesData);
                 messageLength += messageLength2;
             }
@@ -1610,7 +1610,7 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                 runNumber = "";
             }
 
-            int ownerLength = 4 + record.Length + description.Length + well.Length + runNumber.Length + 1;
+            int ownerLength = 4 + Encoding.UTF8.GetByteCount(record) + Encoding.UTF8.GetByteCount(description) + Encoding.UTF8.GetByteCount(well) + Encoding.UTF8.GetByteCount(runNumber) + 1;
 
             int messageLength = ownerLength + bsInfos.Length;
 
@@ -1621,25 +1621,25 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
 
             int startIndex = 4;
 
-            Buffer.BlockCopy(BitConverter.GetBytes(record.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(record)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(record), 0, bytesData, startIndex, record.Length);
-            startIndex += record.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(record), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(record));
+            startIndex += Encoding.UTF8.GetByteCount(record);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(description.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(description)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(description), 0, bytesData, startIndex, description.Length);
-            startIndex += description.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(description), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(description));
+            startIndex += Encoding.UTF8.GetByteCount(description);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(well.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(well)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(well), 0, bytesData, startIndex, well.Length);
-            startIndex += well.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(well), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(well));
+            startIndex += Encoding.UTF8.GetByteCount(well);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(runNumber.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(runNumber)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(runNumber), 0, bytesData, startIndex, runNumber.Length);
-            startIndex += runNumber.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(runNumber), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(runNumber));
+            startIndex += Encoding.UTF8.GetByteCount(runNumber);
 
             Buffer.BlockCopy(BitConverter.GetBytes(receiveNew), 0, bytesData, startIndex, 1);
             startIndex += 1;
@@ -1743,37 +1743,37 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                 runNumber = "";
             }
 
-            int messageLength = 5 + server.Length + record.Length + description.Length + well.Length + runNumber.Length + 2;
+            int messageLength = 5 + Encoding.UTF8.GetByteCount(server) + Encoding.UTF8.GetByteCount(record) + Encoding.UTF8.GetByteCount(description) + Encoding.UTF8.GetByteCount(well) + Encoding.UTF8.GetByteCount(runNumber) + 2;
             byte[] bytesData = new byte[2 + messageLength];
 
             Buffer.BlockCopy(BitConverter.GetBytes(messageLength), 0, bytesData, 0, 2);
 
             int startIndex = 2;
 
-            Buffer.BlockCopy(BitConverter.GetBytes(server.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(server)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(server), 0, bytesData, startIndex, server.Length);
-            startIndex += server.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(server), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(server));
+            startIndex += Encoding.UTF8.GetByteCount(server);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(record.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(record)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(record), 0, bytesData, startIndex, record.Length);
-            startIndex += record.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(record), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(record));
+            startIndex += Encoding.UTF8.GetByteCount(record);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(description.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(description)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(description), 0, bytesData, startIndex, description.Length);
-            startIndex += description.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(description), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(description));
+            startIndex += Encoding.UTF8.GetByteCount(description);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(well.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(well)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(well), 0, bytesData, startIndex, well.Length);
-            startIndex += well.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(well), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(well));
+            startIndex += Encoding.UTF8.GetByteCount(well);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(runNumber.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(runNumber)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(runNumber), 0, bytesData, startIndex, runNumber.Length);
-            startIndex += runNumber.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(runNumber), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(runNumber));
+            startIndex += Encoding.UTF8.GetByteCount(runNumber);
 
             Buffer.BlockCopy(BitConverter.GetBytes(lastID), 0, bytesData, startIndex, 2);
             startIndex += 2;
@@ -1804,37 +1804,37 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                 runNumber = "";
             }
 
-            int messageLength = 5 + server.Length + record.Length + description.Length + well.Length + runNumber.Length + 4;
+            int messageLength = 5 + Encoding.UTF8.GetByteCount(server) + Encoding.UTF8.GetByteCount(record) + Encoding.UTF8.GetByteCount(description) + Encoding.UTF8.GetByteCount(well) + Encoding.UTF8.GetByteCount(runNumber) + 4;
             byte[] bytesData = new byte[2 + messageLength];
 
             Buffer.BlockCopy(BitConverter.GetBytes(messageLength), 0, bytesData, 0, 2);
 
             int startIndex = 2;
 
-            Buffer.BlockCopy(BitConverter.GetBytes(server.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(server)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(server), 0, bytesData, startIndex, server.Length);
-            startIndex += server.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(server), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(server));
+            startIndex += Encoding.UTF8.GetByteCount(server);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(record.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(record)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(record), 0, bytesData, startIndex, record.Length);
-            startIndex += record.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(record), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(record));
+            startIndex += Encoding.UTF8.GetByteCount(record);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(description.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(description)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(description), 0, bytesData, startIndex, description.Length);
-            startIndex += description.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(description), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(description));
+            startIndex += Encoding.UTF8.GetByteCount(description);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(well.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(well)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(well), 0, bytesData, startIndex, well.Length);
-            startIndex += well.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(well), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(well));
+            startIndex += Encoding.UTF8.GetByteCount(well);
 
-            Buffer.BlockCopy(BitConverter.GetBytes(runNumber.Length), 0, bytesData, startIndex, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(runNumber)), 0, bytesData, startIndex, 1);
             startIndex += 1;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(runNumber), 0, bytesData, startIndex, runNumber.Length);
-            startIndex += runNumber.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(runNumber), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(runNumber));
+            startIndex += Encoding.UTF8.GetByteCount(runNumber);
 
             Buffer.BlockCopy(BitConverter.GetBytes(lastID), 0, bytesData, startIndex, 4);
             startIndex += 4;
@@ -1861,17 +1861,17 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                     continue;
                 }
 
-                int messageLength2 = data.Length;
+                int messageLength2 = Encoding.UTF8.GetByteCount(data);
                 byte[] bytesData = new byte[2 + messageLength2];
 
-                Buffer.BlockCopy(BitConverter.GetBytes(data.Length), 0, bytesData, messageLength1, 2);
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data), 0, bytesData, 2 + messageLength1, data.Length);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data)), 0, bytesData, messageLength1, 2);
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data), 0, bytesData, 2 + messageLength1, Encoding.UTF8.GetByteCount(data));
 
                 byteList.AddRange(bytesData);
-                messageLength += data.Length;
+                messageLength += Encoding.UTF8.GetByteCount(data);
             }
             byte[] countBsData = new byte[4];
-            Buffer.BlockCopy(BitConverter.GetBytes(value.Count), 0, countBsData, 0, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(value.Count(x => !string.IsNullOrEmpty(x))), 0, countBsData, 0, 4);
             byteList.InsertRange(0, countBsData);
 
             byte[] lenBsData = new byte[4];
@@ -1932,7 +1932,7 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                 info.SelectedMessage = "";
             }
 
-            int messageLength = 4/*total*/ + 4 /*last selected time*/ + 2 /*last selected msg len*/ + bsIndexer.Length + info.SelectedMessage.Length + 4 /*select item index*/ + 4 /*information length*/;
+            int messageLength = 4/*total*/ + 4 /*last selected time*/ + 2 /*last selected msg len*/ + bsIndexer.Length + Encoding.UTF8.GetByteCount(info.SelectedMessage) + 4 /*select item index*/ + 4 /*information length*/;
             byte[] bytesData = new byte[4 + messageLength];
 
             Buffer.BlockCopy(BitConverter.GetBytes(messageLength), 0, bytesData, 0, 4);
@@ -1942,10 +1942,10 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
             startIndex += 4;
             Buffer.BlockCopy(BitConverter.GetBytes(info.SelectedTimeStamp), 0, bytesData, startIndex, 4);
             startIndex += 4;
-            Buffer.BlockCopy(BitConverter.GetBytes(info.SelectedMessage.Length), 0, bytesData, startIndex, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(info.SelectedMessage)), 0, bytesData, startIndex, 2);
             startIndex += 2;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(info.SelectedMessage), 0, bytesData, startIndex, info.SelectedMessage.Length);
-            startIndex += info.SelectedMessage.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(info.SelectedMessage), 0, bytesData, startIndex, Encoding.UTF8.GetByteCount(info.SelectedMessage));
+            startIndex += Encoding.UTF8.GetByteCount(info.SelectedMessage);
             Buffer.BlockCopy(BitConverter.GetBytes(info.SelectItemIndex), 0, bytesData, startIndex, 4);
             startIndex += 4;
             Buffer.BlockCopy(BitConverter.GetBytes(bsIndexer.Length), 0, bytesData, startIndex, 4);
@@ -1988,7 +1988,7 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                     data.Message = "";
                 }
 
-                int bsLen = 4/*First DateTime*/ + 2 /*First Len*/ + 4/*DateTime*/ + 2 /*Message Length*/ + 4/*LastIndex*/ + 4/*Count*/ + 1/*DebugType*/ + 2 /*Page Index*/ + data.Message.Length + data.FirstMessage.Length;
+                int bsLen = 4/*First DateTime*/ + 2 /*First Len*/ + 4/*DateTime*/ + 2 /*Message Length*/ + 4/*LastIndex*/ + 4/*Count*/ + 1/*DebugType*/ + 2 /*Page Index*/ + Encoding.UTF8.GetByteCount(data.Message) + Encoding.UTF8.GetByteCount(data.FirstMessage);
 
                 byte[] bytesData = new byte[2 + bsLen];
 
@@ -1998,18 +1998,18 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                 Buffer.BlockCopy(BitConverter.GetBytes(data.FirstDateTime), 0, bytesData, iLen, 4);
                 iLen += 4;
 
-                Buffer.BlockCopy(BitConverter.GetBytes(data.FirstMessage.Length), 0, bytesData, iLen, 2);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.FirstMessage)), 0, bytesData, iLen, 2);
                 iLen += 2;
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.FirstMessage), 0, bytesData, iLen, data.FirstMessage.Length);
-                iLen += data.FirstMessage.Length;
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.FirstMessage), 0, bytesData, iLen, Encoding.UTF8.GetByteCount(data.FirstMessage));
+                iLen += Encoding.UTF8.GetByteCount(data.FirstMessage);
 
                 Buffer.BlockCopy(BitConverter.GetBytes(data.DateTime), 0, bytesData, iLen, 4);
                 iLen += 4;
 
-                Buffer.BlockCopy(BitConverter.GetBytes(data.Message.Length), 0, bytesData, iLen, 2);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(data.Message)), 0, bytesData, iLen, 2);
                 iLen += 2;
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, iLen, data.Message.Length);
-                iLen += data.Message.Length;
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(data.Message), 0, bytesData, iLen, Encoding.UTF8.GetByteCount(data.Message));
+                iLen += Encoding.UTF8.GetByteCount(data.Message);
 
                 Buffer.BlockCopy(BitConverter.GetBytes(data.LastIndex), 0, bytesData, iLen, 4);
                 iLen += 4;
@@ -2252,7 +2252,7 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                     item.Message = "";
                 }
 
-                int loop = (4 + 4 + 2 + 2) + item.Message.Length;
+                int loop = (4 + 4 + 2 + 2) + Encoding.UTF8.GetByteCount(item.Message);
                 int num = 0;
 
                 byte[] bsInfo = new byte[2 + loop];
@@ -2265,10 +2265,10 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                 num += 4;
                 Buffer.BlockCopy(BitConverter.GetBytes(item.Code), 0, bsInfo, num, 2);
                 num += 2;
-                Buffer.BlockCopy(BitConverter.GetBytes(item.Message.Length), 0, bsInfo, num, 2);
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(item.Message)), 0, bsInfo, num, 2);
                 num += 2;
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(item.Message), 0, bsInfo, num, item.Message.Length);
-                num += item.Message.Length;
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(item.Message), 0, bsInfo, num, Encoding.UTF8.GetByteCount(item.Message));
+                num += Encoding.UTF8.GetByteCount(item.Message);
 
                 list.AddRange(bsInfo);
             }
@@ -2399,14 +2399,14 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
             string fileName = info.ExportFileName;
             int type = info.ExportFileType;
 
-            byte[] bsInfo = new byte[iLen + 2 + fileName.Length + 4];
+            byte[] bsInfo = new byte[iLen + 2 + Encoding.UTF8.GetByteCount(fileName) + 4];
 
             int tPos = iLen;
             Buffer.BlockCopy(bsFilter, 0, bsInfo, 0, iLen);
-            Buffer.BlockCopy(BitConverter.GetBytes(fileName.Length), 0, bsInfo, tPos, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(fileName)), 0, bsInfo, tPos, 2);
             tPos += 2;
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(fileName), 0, bsInfo, tPos, fileName.Length);
-            tPos += fileName.Length;
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(fileName), 0, bsInfo, tPos, Encoding.UTF8.GetByteCount(fileName));
+            tPos += Encoding.UTF8.GetByteCount(fileName);
             Buffer.BlockCopy(BitConverter.GetBytes(type), 0, bsInfo, tPos, 4);
             tPos += 4;
 
@@ -2421,11 +2421,11 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
             bool finished = messages.IsFinised;
 
             byte[] lenByte = new byte[2];
-            Buffer.BlockCopy(BitConverter.GetBytes(fileName.Length), 0, lenByte, 0, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(fileName)), 0, lenByte, 0, 2);
             list.AddRange(lenByte);
 
-            byte[] cByte = new byte[fileName.Length];
-            Buffer.BlockCopy(Encoding.UTF8.GetBytes(fileName), 0, cByte, 0, fileName.Length);
+            byte[] cByte = new byte[Encoding.UTF8.GetByteCount(fileName)];
+            Buffer.BlockCopy(Encoding.UTF8.GetBytes(fileName), 0, cByte, 0, Encoding.UTF8.GetByteCount(fileName));
             list.AddRange(cByte);
 
             byte[] typeByte = new byte[4];
