@@ -285,6 +285,17 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         }
 
         [Fact]
+        public void MessagesSortByGenerateTimeThenText()
+        {
+            List<MRCLogMessage> messages = new[] { "b", "c", "a" }.Select(x => new MRCLogMessage { GenerateTime = x == "c" ? 1u : 2u, Message = x }).ToList();
+
+            messages.Sort();
+
+            Assert.Equal(new[] { "c", "a", "b" }, messages.Select(x => x.Message));
+            Assert.Equal(0, messages[0].CompareTo(new MRCLogMessage { GenerateTime = 1u, Message = "c" }));
+        }
+
+        [Fact]
         public void TimeInfoComparesTimeAndZone()
         {
             DateTime time = new DateTime(2026, 12, 10, 8, 0, 0);

@@ -39,6 +39,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             Assert.Equal(86400u, ObjectUtility.DateTimeToELSTime(new DateTime(1970, 1, 2)));
             Assert.Equal(time, ObjectUtility.ELSTimeToDateTime(ObjectUtility.DateTimeToELSTime(time)));
             Assert.Equal(time, new LogMessage { GenerateTime = ObjectUtility.DateTimeToELSTime(time) }.GenerateDateTime);
+            Assert.Equal(ObjectUtility.DateTimeToELSTime(time), new LogMessage { GenerateDateTime = time }.GenerateTime);
         }
 
         [Fact]

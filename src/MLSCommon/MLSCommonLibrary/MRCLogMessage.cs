@@ -14,16 +14,19 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
         private string _computerName;
         #endregion
         #region Public Properties
+        [DataMember(Name = "k")]
         public string Key
         {
             get { return _key; }
             set { _key = value; }
         }
+        [DataMember(Name = "a")]
         public string AppName
         {
             get { return _appName; }
             set { _appName = value; }
         }
+        [DataMember(Name = "p")]
         public string ComputerName
         {
             get { return _computerName; }

@@ -132,11 +132,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             }
             if (GenerateTime != m.GenerateTime)
             {
-                return -1;
+                return GenerateTime.CompareTo(m.GenerateTime);
             }
             if (Message != m.Message)
             {
-                return -1;
+                return string.CompareOrdinal(Message, m.Message);
             }
             return 0;
         }

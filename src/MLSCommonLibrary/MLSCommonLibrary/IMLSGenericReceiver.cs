@@ -26,7 +26,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
         /// <param name="type"></param>
         /// <param name="oldValue"></param>
         /// <param name="newValue"></param>
-        [OperationContract(IsOneWay = true)]
+        [OperationContract(IsOneWay = true, Name = "ReceiveEvent")]
         void Receive(MLSAdiRTEventTypes type, object oldValue, object newValue, DateTime serviceTime);
 
         /// <summary>

@@ -138,7 +138,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
 
             set
             {
-                _gDateTime = value;
+                GenerateTime = ObjectUtility.DateTimeToELSTime(value);
             }
         }
 
