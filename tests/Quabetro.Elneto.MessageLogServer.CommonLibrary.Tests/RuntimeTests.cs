@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Threading;
 using Xunit;
 
@@ -14,6 +15,8 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         public volatile bool Valid = true;
 
         public volatile bool Fail;
+
+        public volatile int WorkMilliseconds;
 
         public CountingProcessor()
             : base(TimeSpan.FromMilliseconds(5))
@@ -38,6 +41,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         protected override void DoWork()
         {
             Interlocked.Increment(ref Work);
+            Thread.Sleep(WorkMilliseconds);
             if (Fail)
             {
                 throw new InvalidOperationException("pump offline");
@@ -88,6 +92,24 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
 
             processor.Stop();
             Assert.True(TraceRecorder.WaitFor(() => !processor.Running));
+        }
+
+        [Fact]
+        public void StopForDisposeWaitsForTheWorkingThreadAndDisposeEndsIt()
+        {
+            CountingProcessor stopped = new CountingProcessor { WorkMilliseconds = 500 };
+            stopped.Start();
+            Assert.True(TraceRecorder.WaitFor(() => stopped.Work >= 1));
+
+            Stopwatch watch = Stopwatch.StartNew();
+            stopped.Stop(true);
+            Assert.True(watch.ElapsedMilliseconds >= GlobalConstants.ThreadJoinTimeout / 2);
+
+            CountingProcessor disposed = new CountingProcessor();
+            disposed.Start();
+            Assert.True(TraceRecorder.WaitFor(() => disposed.Work >= 1));
+            disposed.Dispose();
+            Assert.True(TraceRecorder.WaitFor(() => !disposed.Running));
         }
 
         [Fact]

@@ -114,7 +114,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             if (ifDispose)
             {
                 Thread innerThread = _innerThread;
-                if ((innerThread != null) && (innerThread.ThreadState == System.Threading.ThreadState.Running))
+                if ((innerThread != null) && innerThread.IsAlive)
                 {
                     _innerThread.Join(GlobalConstants.ThreadJoinTimeout);
                 }
@@ -128,7 +128,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
         /// </summary>
         protected void DoPollingProcess()
         {
-            while (!this._isStopped)
+            while (!this._isStopped && !this._isDisposing)
             {
                 try
                 {
