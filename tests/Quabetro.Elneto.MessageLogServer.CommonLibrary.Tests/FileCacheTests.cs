@@ -135,6 +135,10 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
 
                 Assert.Equal(1, offered);
                 Assert.Equal(new[] { "pump started", "mud low" }, Texts(cache.LoadMessage()));
+
+                cache.ExclusiveLaunch((messages, detail) => messages[0].Message == "pump started");
+
+                Assert.Equal(new[] { "mud low" }, Texts(cache.LoadMessage()));
             }
         }
 

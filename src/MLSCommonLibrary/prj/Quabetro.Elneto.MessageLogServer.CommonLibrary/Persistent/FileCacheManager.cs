@@ -647,9 +647,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Persistent
                                 detail.PersistentTime = DateTime.Now;
 
                                 //update the xml
+                                fileStream.SetLength(0);
                                 StreamWriter writer = new StreamWriter(fileStream);
                                 XmlSerializer serilizer1 = new XmlSerializer(typeof(CacheInformation));
                                 serilizer1.Serialize(writer, cacheStatus);
+                                writer.Flush();
                             }
                             else
                             {
