@@ -166,6 +166,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 catch (Exception ex)
                 {
                     MLSEventLog.InternalInstance.WriteLog(string.Format("Error occurs when try to open OleDbConnection. SQL: {0}.  Exception: {1}", HelperDBUtility.QUERYALLMESSAGES, ex.Message), TraceEventType.Error);
+                    return false;
                 }
 
                 OleDbCommand command = new OleDbCommand(HelperDBUtility.QUERYALLMESSAGES, connection);
@@ -183,10 +184,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                                     HelpPath = HelperDBUtility.GetValue(reader, FIELD_HELPPATH),
                                     HelpDisplay = HelperDBUtility.GetValue(reader, FIELD_HELPDISPLAY)
                                 };
-                            HelpTypes helpType = (HelpTypes)Enum.Parse(typeof(HelpTypes), HelperDBUtility.GetValue(reader, FIELD_HELPTYPE), true);
+                            HelpTypes helpType;
+                            bool hasHelpType = Enum.TryParse(HelperDBUtility.GetValue(reader, FIELD_HELPTYPE), true, out helpType);
                             value.MessageType =
                                 (MLSMessageTypes)Enum.Parse(typeof(MLSMessageTypes), HelperDBUtility.GetValue(reader, FIELD_MESSAGETYPE), true);
-                            if (HelpTypeContext.ContainsKey(helpType))
+                            if (hasHelpType && HelpTypeContext.ContainsKey(helpType))
                             {
                                 value.HelpType = HelpTypeContext[helpType];
                             }
@@ -235,6 +237,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 catch (Exception ex)
                 {
                     MLSEventLog.InternalInstance.WriteLog(string.Format("Error occurs when try to open OleDbConnection. SQL: {0}.  Exception: {1}", HelperDBUtility.QUERYALLHELPTYPE, ex.Message), TraceEventType.Error);
+                    return false;
                 }
 
                 OleDbCommand command = new OleDbCommand(HelperDBUtility.QUERYALLHELPTYPE, connection);
@@ -293,6 +296,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 catch (Exception ex)
                 {
                     MLSEventLog.InternalInstance.WriteLog(string.Format("Error occurs when try to open OleDbConnection. SQL: {0}.  Exception: {1}", HelperDBUtility.QUERYALLCOLORSCHEMA, ex.Message), TraceEventType.Error);
+                    return false;
                 }
 
                 OleDbCommand command = new OleDbCommand(HelperDBUtility.QUERYALLCOLORSCHEMA, connection);
@@ -351,6 +355,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 catch (Exception ex)
                 {
                     MLSEventLog.InternalInstance.WriteLog(string.Format("Error occurs when try to open OleDbConnection. SQL: {0}.  Exception: {1}", sql, ex.Message), TraceEventType.Error);
+                    return false;
                 }
 
                 OleDbCommand command = new OleDbCommand(sql, connection);
@@ -367,11 +372,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                             value.Message = HelperDBUtility.GetValue(reader, FIELD_MESSAGE);
                             value.HelpPath = HelperDBUtility.GetValue(reader, FIELD_HELPPATH);
                             value.HelpDisplay = HelperDBUtility.GetValue(reader, FIELD_HELPDISPLAY);
-                            var helpType =
-                                (HelpTypes)Enum.Parse(typeof(HelpTypes), HelperDBUtility.GetValue(reader, FIELD_HELPTYPE), true);
+                            HelpTypes helpType;
+                            bool hasHelpType = Enum.TryParse(HelperDBUtility.GetValue(reader, FIELD_HELPTYPE), true, out helpType);
                             value.MessageType =
                                 (MLSMessageTypes)Enum.Parse(typeof(MLSMessageTypes), HelperDBUtility.GetValue(reader, FIELD_MESSAGETYPE), true);
-                            if (Enum.IsDefined(typeof(HelpTypes), helpType))
+                            if (hasHelpType && Enum.IsDefined(typeof(HelpTypes), helpType))
                             {
                                 HelpType hptype = new HelpType();
                                 HelperDBUtility.ExecuteAccessQuery(String.Format(HelperDBUtility.QUERYHELPTYPE, helpType), helpType, ref hptype);
@@ -424,6 +429,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 catch (Exception ex)
                 {
                     MLSEventLog.InternalInstance.WriteLog(string.Format("Error occurs when try to open OleDbConnection. SQL: {0}.  Exception: {1}", sql, ex.Message), TraceEventType.Error);
+                    return false;
                 }
 
                 OleDbCommand command = new OleDbCommand(sql, connection);
@@ -487,6 +493,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 catch (Exception ex)
                 {
                     MLSEventLog.InternalInstance.WriteLog(string.Format("Error occurs when try to open OleDbConnection. SQL: {0}.  Exception: {1}", sql, ex.Message), TraceEventType.Error);
+                    return false;
                 }
 
                 OleDbCommand command = new OleDbCommand(sql, connection);
@@ -549,6 +556,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 catch (Exception ex)
                 {
                     MLSEventLog.InternalInstance.WriteLog(string.Format("Error occurs when try to open OleDbConnection. SQL: {0}.  Exception: {1}", sql, ex.Message), TraceEventType.Error);
+                    return false;
                 }
 
                 OleDbCommand command = new OleDbCommand(sql, connection);

@@ -23,6 +23,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
                     "CREATE TABLE Messages (MessageCode TEXT, Message TEXT, MessageType TEXT, HelpType TEXT, HelpPath TEXT, HelpDisplay TEXT);" +
                     "CREATE TABLE MessageType (MessageType TEXT, Color TEXT);" +
                     "CREATE TABLE HelpTypes (HelpType TEXT, Editor TEXT, Args TEXT, IconPath TEXT);" +
+                    "INSERT INTO Messages VALUES ('1003', 'Pump idle', 'Warning', NULL, NULL, NULL);" +
                     "INSERT INTO Messages VALUES ('1001', 'Pump started', 'Information', 'DOC', 'help/pump.doc', 'Pump help');" +
                     "INSERT INTO Messages VALUES ('1002', 'Pump failed', 'error', 'pdf', NULL, NULL);" +
                     "INSERT INTO MessageType VALUES ('Information', '#0000FF');" +
@@ -50,6 +51,24 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             Assert.Equal(MLSMessageTypes.Error, failed.MessageType);
             Assert.Equal(HelpTypes.PDF, failed.HelpType.Type);
             Assert.Equal(string.Empty, failed.HelpPath);
+
+            MessageCodeContext idle = HelperDBUtility.GetStandardMessageFromHelperDB(1003);
+            Assert.Equal(new object[] { "Pump idle", MLSMessageTypes.Warning }, new object[] { idle.Message, idle.MessageType });
+            Assert.Null(idle.HelpType);
+        }
+
+        [Fact]
+        public void DatabaseThatCannotBeOpenedFailsTheQuery()
+        {
+            File.Move(DatabasePath, DatabasePath + ".away");
+            try
+            {
+                Assert.False(HelperDBUtility.ExecuteAccessQueryMessages());
+            }
+            finally
+            {
+                File.Move(DatabasePath + ".away", DatabasePath);
+            }
         }
 
         [Fact]
