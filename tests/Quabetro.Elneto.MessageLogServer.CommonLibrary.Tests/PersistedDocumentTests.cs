@@ -91,7 +91,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             Assert.False(traces.Compare(Traces(Net("eth0", "192.0.2.99"), Net("eth1", "198.51.100.1"))));
             Assert.False(traces.Compare(Traces(Net("eth0", "192.0.2.10", "192.0.2.11"), Net("eth1", "198.51.100.1"))));
             Assert.False(traces.Compare(Traces(Net("eth1", "198.51.100.1"))));
+            Assert.False(traces.Compare(Traces(Net("eth0", "192.0.2.10"), Net("eth1", "198.51.100.1"), Net("eth2", "203.0.113.1"))));
+            Assert.False(traces.Compare(Traces(traces.Trace[0], Net("eth1", "198.51.100.99"))));
             Assert.False(traces.Compare(null));
+            Assert.True(new IPTraces().Compare(new IPTraces()));
+            Assert.False(new IPTraces().Compare(traces));
         }
 
         [Fact]

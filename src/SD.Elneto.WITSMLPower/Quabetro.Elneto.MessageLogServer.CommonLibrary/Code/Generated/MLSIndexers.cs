@@ -431,6 +431,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Persistent
         {
             get
             {
+                if (mapsField == null)
+                {
+                    mapsField = new IPTrace[0];
+                }
+
                 return this.mapsField;
             }
             set
@@ -446,7 +451,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Persistent
                 return 0;
             }
 
-            if (other == null)
+            if (other == null || Trace.Length != other.Trace.Length)
             {
                 return 1;
             }
@@ -466,7 +471,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Persistent
                 // Same details.
                 if (c.Details == n.Details)
                 {
-                    return 0;
+                    continue;
                 }
 
                 // One is missing or the lengths differ.
