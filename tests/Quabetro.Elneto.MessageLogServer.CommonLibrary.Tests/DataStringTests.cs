@@ -42,18 +42,17 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         }
 
         [Fact]
-        public void GetStringsReadsCharCountsAndUtf16Text()
+        public void GetStringsReadsBackAStringArray()
         {
-            byte[] data = BitConverter.GetBytes(4).Concat(Encoding.Unicode.GetBytes("Well"))
-                .Concat(BitConverter.GetBytes(2)).Concat(Encoding.Unicode.GetBytes("A1")).ToArray();
+            string[] strings = { "Well A", "", "Drehmoment ü" };
             int index = 0;
 
-            Assert.Equal(new[] { "Well", "A1" }, DataString.GetStrings(data, ref index));
+            Assert.Equal(strings, DataString.GetStrings(DataString.GetBuffer(strings), ref index));
 
             index = 0;
-            Assert.Throws<InvalidDataException>(() => DataString.GetStrings(BitConverter.GetBytes(-1), ref index));
+            Assert.Throws<InvalidDataException>(() => DataString.GetStrings(BitConverter.GetBytes((short)-1), ref index));
             index = 0;
-            Assert.Throws<InvalidDataException>(() => DataString.GetStrings(BitConverter.GetBytes(3).Concat(Encoding.Unicode.GetBytes("AB")).ToArray(), ref index));
+            Assert.Throws<InvalidDataException>(() => DataString.GetStrings(BitConverter.GetBytes((short)3).Concat(Encoding.UTF8.GetBytes("AB")).ToArray(), ref index));
         }
     }
 }

@@ -110,16 +110,16 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
 			while (nextReadIndex < data.Length)
 			{
 				int strLen = System.BitConverter.ToInt16(data, nextReadIndex);
-				nextReadIndex += 4;
+				nextReadIndex += 2;
 				if (strLen < 0)
 					throw new System.IO.InvalidDataException("Length prefix is negative.");
-				CheckLength(data, nextReadIndex, strLen * 2);
+				CheckLength(data, nextReadIndex, strLen);
 
-				char[] buffer = new char[strLen];
-				System.Buffer.BlockCopy(data, nextReadIndex, buffer, 0, strLen * 2);
+				byte[] buffer = new byte[strLen];
+				System.Buffer.BlockCopy(data, nextReadIndex, buffer, 0, strLen);
 
-				lstStrings.Add(new string(buffer));
-				nextReadIndex += strLen * 2;
+				lstStrings.Add(Encoding.UTF8.GetString(buffer));
+				nextReadIndex += strLen;
 			}
 
 			return lstStrings.ToArray();
