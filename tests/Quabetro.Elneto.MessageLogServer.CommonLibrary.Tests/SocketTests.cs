@@ -97,6 +97,30 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         }
 
         [Fact]
+        public void ClientThatResetsTheConnectionLeavesTheServerServing()
+        {
+            object unhandled = null;
+            UnhandledExceptionEventHandler handler = (sender, e) => unhandled = e.ExceptionObject;
+            AppDomain.CurrentDomain.UnhandledException += handler;
+            try
+            {
+                using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    socket.Connect(IPAddress.Loopback, GlobalConstants.INTERNALPORT);
+                    socket.Send(new byte[] { 5, 0 });
+                    socket.LingerState = new LingerOption(true, 0);
+                }
+
+                Assert.Equal("STILL SERVING", Send("ECHO still serving"));
+            }
+            finally
+            {
+                AppDomain.CurrentDomain.UnhandledException -= handler;
+            }
+            Assert.Null(unhandled);
+        }
+
+        [Fact]
         public void NoServerGivesNullAndALoggedError()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);

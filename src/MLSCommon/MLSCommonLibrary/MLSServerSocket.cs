@@ -146,7 +146,14 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             {
                 if (socket != null)
                 {
-                    socket.Shutdown(SocketShutdown.Both);
+                    try
+                    {
+                        socket.Shutdown(SocketShutdown.Both);
+                    }
+                    catch (SocketException)
+                    {
+                        //the client has already closed or reset the connection
+                    }
                     socket.Close();
                 }
             }
