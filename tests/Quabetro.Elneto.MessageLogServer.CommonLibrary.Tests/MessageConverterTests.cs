@@ -177,7 +177,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             LogMessage message = Log(2, MLSMessageTypes.Retry, DebugTypes.True, 12, "retrying");
             message.DBAddress = "INSITE1";
             message.Record = "MLS Log";
-            message.Description = "Bohrbühne";
+            message.Description = "Rig floor";
             message.WellName = "Well A";
             message.RunNumber = "2";
 
@@ -185,7 +185,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             LogMessage back = MessageConverter.ConvertBack<MRCLogMessage, LogMessage>(converted, Lookup);
 
             AssertSame(message, back);
-            Assert.Equal(new[] { "Mixer", "RIG2", "Mud|Tank", "INSITE1", "MLS Log", "Bohrbühne", "Well A", "2" },
+            Assert.Equal(new[] { "Mixer", "RIG2", "Mud|Tank", "INSITE1", "MLS Log", "Rig floor", "Well A", "2" },
                 new[] { converted.AppName, converted.ComputerName, converted.Key, back.DBAddress, back.Record, back.Description, back.WellName, back.RunNumber });
             Assert.Equal(message.MTD, converted.MTD);
             Assert.Null(MessageConverter.ConvertBack<MRCLogMessage, LogMessage>(new MRCLogMessage { MGCID = 99 }, Lookup));
