@@ -89,15 +89,15 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
 
         protected virtual void SetMTDDebug(DebugTypes debug)
         {
-            MTD = ((MTD & (int)GlobalConstants.MTDMessageType) |
-                   (StrongEnum<DebugTypes>.HasFlag(debug, DebugTypes.True) ? (int)GlobalConstants.MTDDebug : 0) |
-                   (((MTD >> 6) & 1) == 1 ? (int)GlobalConstants.MTDUserComments : 0));
+            MTD = ((MTD & GlobalConstants.MTDMessageType) |
+                   (StrongEnum<DebugTypes>.HasFlag(debug, DebugTypes.True) ? GlobalConstants.MTDDebug : 0) |
+                   (((MTD >> 6) & 1) == 1 ? GlobalConstants.MTDUserComments : 0));
         }
         protected virtual void SetMTDMessageType(MLSMessageTypes type)
         {
-            MTD = (ObjectUtility.GetLogarithm((int)type) & (int)GlobalConstants.MTDMessageType) |
-                   (((MTD >> 5) & 1) == 1 ? (int)GlobalConstants.MTDDebug : 0) |
-                   (((MTD >> 6) & 1) == 1 ? (int)GlobalConstants.MTDUserComments : 0);
+            MTD = (ObjectUtility.GetLogarithm((int)type) & GlobalConstants.MTDMessageType) |
+                   (((MTD >> 5) & 1) == 1 ? GlobalConstants.MTDDebug : 0) |
+                   (((MTD >> 6) & 1) == 1 ? GlobalConstants.MTDUserComments : 0);
         }
         #endregion Public Properties
         #region For debug
