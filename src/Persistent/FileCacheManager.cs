@@ -56,7 +56,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Persistent
 
         static FileCacheManager()
         {
-            bool configNeedDefaultPath = false;
+            bool rootPathFound = false;
             RegistryKey key = Registry.LocalMachine.OpenSubKey(RegKeyName);
             if (key != null)
             {
@@ -64,11 +64,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Persistent
                 if (!string.IsNullOrEmpty(rootPath))
                 {
                     RootPath = string.Format(RootPath, rootPath);
-                    configNeedDefaultPath = true;
+                    rootPathFound = true;
                 }
             }
 
-            if (!configNeedDefaultPath)
+            if (!rootPathFound)
             {
                 RootPath = string.Empty;
             }
