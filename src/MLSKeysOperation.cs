@@ -16,11 +16,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
         /// <summary>
         /// Whether the two numbers are matched
         /// </summary>
-        /// <typeparam name="T0">the type of message</typeparam>
+        /// <typeparam name="T">the type of message</typeparam>
         /// <param name="inputKeyNode">the parent node</param>
         /// <param name="message">the input key</param>
         /// <returns>true means matched</returns>
-        public static bool IsMatch<T0>(MLSKeyNode inputKeyNode, T0 message)
+        public static bool IsMatch<T>(MLSKeyNode inputKeyNode, T message)
         {
             bool result = false;
 
@@ -140,20 +140,20 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
         /// <summary>
         /// Whether the two numbers are matched
         /// </summary>
-        /// <typeparam name="T0">the type of message</typeparam>
+        /// <typeparam name="T">the type of message</typeparam>
         /// <param name="inputKeyNode">the parent node</param>
         /// <param name="messageCollection">the message list reference</param>
         /// <returns>true means matched</returns>
-        public static bool IsMatch<T0>(MLSKeyNode inputKeyNode, ref ICollection<T0> messageCollection)
+        public static bool IsMatch<T>(MLSKeyNode inputKeyNode, ref ICollection<T> messageCollection)
         {
             bool result = false;
 
             // Create new collection for passed in messages after key filter
-            ICollection<T0> collectionAfterKeyFilter = new Collection<T0>();
+            ICollection<T> collectionAfterKeyFilter = new Collection<T>();
 
             if (messageCollection != null)
             {
-                foreach (T0 message in messageCollection)
+                foreach (T message in messageCollection)
                 {
                     if (message is MRCLogMessage)
                     {
@@ -327,18 +327,18 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
 
                     foreach (MLSKeyNode node in tailNodeCollection)
                     {
-                        string journeyTrace = string.Empty;
-                        Convert(node, ref journeyTrace);
+                        string keyPath = string.Empty;
+                        Convert(node, ref keyPath);
 
-                        if (!string.IsNullOrEmpty(journeyTrace))
+                        if (!string.IsNullOrEmpty(keyPath))
                         {
                             // A trailing division is left after the last node and has to be removed.
-                            if (journeyTrace.Substring(journeyTrace.Length - 1) == GlobalConstants.DIVISION)
+                            if (keyPath.Substring(keyPath.Length - 1) == GlobalConstants.DIVISION)
                             {
-                                journeyTrace = journeyTrace.Substring(0, journeyTrace.Length - 1);
+                                keyPath = keyPath.Substring(0, keyPath.Length - 1);
                             }
 
-                            keyList.Add(journeyTrace);
+                            keyList.Add(keyPath);
                         }
                     }
                 }
@@ -371,16 +371,16 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
         /// Recursively convert Node to String and save it in ref journeytrace
         /// </summary>
         /// <param name="node">current node</param>
-        /// <param name="journeyTrace">the string of node</param>
-        private static void Convert(MLSKeyNode node, ref string journeyTrace)
+        /// <param name="keyPath">the string of node</param>
+        private static void Convert(MLSKeyNode node, ref string keyPath)
         {
             if (node == null || string.IsNullOrEmpty(node.KeyName))
             {
                 return;
             }
 
-            journeyTrace = string.Format(GlobalConstants.DIVISION_FORMAT, journeyTrace, node.KeyName);
-            Convert(node.Parent, ref journeyTrace);
+            keyPath = string.Format(GlobalConstants.DIVISION_FORMAT, keyPath, node.KeyName);
+            Convert(node.Parent, ref keyPath);
         }
         #endregion
     }
