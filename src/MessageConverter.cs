@@ -1178,25 +1178,24 @@ int getHistoricalCount, IEnumerable<MessageQueryInfo> infos, uint lastSelectedTi
 
         public static byte[] GetBytes(MRCFilterInfo filterInfo)
         {
-            string sv = filterInfo.Server;
-            string r = filterInfo.Record;
+            string server = filterInfo.Server;
+            string record = filterInfo.Record;
             string desc = filterInfo.Description;
             string well = filterInfo.WellName;
             string run = filterInfo.RunNumber;
-            uint s = ObjectUtility.DateTimeToELSTime(filterInfo.Start);
-            uint e = ObjectUtility.DateTimeToELSTime(filterInfo.End);
-            uint l = ObjectUtility.DateTimeToELSTime(filterInfo.LastReceived);
+            uint start = ObjectUtility.DateTimeToELSTime(filterInfo.Start);
+            uint end = ObjectUtility.DateTimeToELSTime(filterInfo.End);
+            uint lastReceived = ObjectUtility.DateTimeToELSTime(filterInfo.LastReceived);
             string last = filterInfo.LastReceivedMessage;
-            uint ld = ObjectUtility.DateTimeToELSTime(filterInfo.LastDebugReceived);
+            uint lastDebugReceived = ObjectUtility.DateTimeToELSTime(filterInfo.LastDebugReceived);
             string lastDebug = filterInfo.LastDebugReceivedMessage;
             uint index = filterInfo.LastIndexInAdi;
-            bool rn = filterInfo.ReceiveNewData;
+            bool receiveNew = filterInfo.ReceiveNewData;
             int count = filterInfo.GetHistoricalMaxCount;
             var infos = filterInfo.QueryInfos;
-            byte[] bsInfos = GetBytes(infos);
             uint slTime = ObjectUtility.DateTimeToELSTime(filterInfo.LastSelectedTimeStamp);
             string slMessage = filterInfo.LastSelectedMessage;
-            return GetBytes(sv, r, desc, well, run, s, e, l, last, rn, ld, lastDebug, index, count, infos, slTime, slMessage);
+            return GetBytes(server, record, desc, well, run, start, end, lastReceived, last, receiveNew, lastDebugReceived, lastDebug, index, count, infos, slTime, slMessage);
         }
 
         public static byte[] GetBytes(IEnumerable<MessageQueryInfo> infos)
@@ -1406,8 +1405,8 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
             byte[] infosBytes = new byte[infoLength];
             Buffer.BlockCopy(data, nextReadIndex, infosBytes, 0, infoLength);
 
-            int nextInRedIndex = 0;
-            IEnumerable<MessageQueryInfo> infos = GetHistoricalParameters(infosBytes, ref nextInRedIndex);
+            int innerReadIndex = 0;
+            IEnumerable<MessageQueryInfo> infos = GetHistoricalParameters(infosBytes, ref innerReadIndex);
 
             nextReadIndex += infoLength;
 
@@ -1712,8 +1711,8 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
             byte[] infosBytes = new byte[infoLength];
             Buffer.BlockCopy(data, nextReadIndex, infosBytes, 0, infoLength);
 
-            int nextInRedIndex = 0;
-            IEnumerable<MessageQueryInfo> infos = GetHistoricalParameters(infosBytes, ref nextInRedIndex);
+            int innerReadIndex = 0;
+            IEnumerable<MessageQueryInfo> infos = GetHistoricalParameters(infosBytes, ref innerReadIndex);
 
             nextReadIndex += infoLength;
 
@@ -2082,8 +2081,8 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
             byte[] indexeBytes = new byte[indexerLength];
             Buffer.BlockCopy(data, nextReadIndex, indexeBytes, 0, indexerLength);
 
-            int nextInRedIndex = 0;
-            List<MRCIndexer> indexers = GetHistoricalIndexer(indexeBytes, ref nextInRedIndex);
+            int innerReadIndex = 0;
+            List<MRCIndexer> indexers = GetHistoricalIndexer(indexeBytes, ref innerReadIndex);
 
             nextReadIndex += indexerLength;
             info.Indexers = indexers;
@@ -2236,9 +2235,9 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
             list.AddRange(finishedByte);
 
             IList<MLSSearchMatchedItem> items = result.IndexResults;
-            byte[] cByte1 = new byte[4];
-            Buffer.BlockCopy(BitConverter.GetBytes(items.Count), 0, cByte1, 0, 4);
-            list.AddRange(cByte1);
+            byte[] countByte = new byte[4];
+            Buffer.BlockCopy(BitConverter.GetBytes(items.Count), 0, countByte, 0, 4);
+            list.AddRange(countByte);
 
             foreach (MLSSearchMatchedItem item in items)
             {
@@ -2253,22 +2252,22 @@ ref int getHistoricalCount, ref uint lastSelectedTime, ref string lastSelectedMe
                 }
 
                 int loop = (4 + 4 + 2 + 2) + Encoding.UTF8.GetByteCount(item.Message);
-                int num = 0;
+                int tPos = 0;
 
                 byte[] bsInfo = new byte[2 + loop];
 
-                Buffer.BlockCopy(BitConverter.GetBytes(loop), 0, bsInfo, num, 2);
-                num += 2;
-                Buffer.BlockCopy(BitConverter.GetBytes(item.Index), 0, bsInfo, num, 4);
-                num += 4;
-                Buffer.BlockCopy(BitConverter.GetBytes(item.DateTime), 0, bsInfo, num, 4);
-                num += 4;
-                Buffer.BlockCopy(BitConverter.GetBytes(item.Code), 0, bsInfo, num, 2);
-                num += 2;
-                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(item.Message)), 0, bsInfo, num, 2);
-                num += 2;
-                Buffer.BlockCopy(Encoding.UTF8.GetBytes(item.Message), 0, bsInfo, num, Encoding.UTF8.GetByteCount(item.Message));
-                num += Encoding.UTF8.GetByteCount(item.Message);
+                Buffer.BlockCopy(BitConverter.GetBytes(loop), 0, bsInfo, tPos, 2);
+                tPos += 2;
+                Buffer.BlockCopy(BitConverter.GetBytes(item.Index), 0, bsInfo, tPos, 4);
+                tPos += 4;
+                Buffer.BlockCopy(BitConverter.GetBytes(item.DateTime), 0, bsInfo, tPos, 4);
+                tPos += 4;
+                Buffer.BlockCopy(BitConverter.GetBytes(item.Code), 0, bsInfo, tPos, 2);
+                tPos += 2;
+                Buffer.BlockCopy(BitConverter.GetBytes(Encoding.UTF8.GetByteCount(item.Message)), 0, bsInfo, tPos, 2);
+                tPos += 2;
+                Buffer.BlockCopy(Encoding.UTF8.GetBytes(item.Message), 0, bsInfo, tPos, Encoding.UTF8.GetByteCount(item.Message));
+                tPos += Encoding.UTF8.GetByteCount(item.Message);
 
                 list.AddRange(bsInfo);
             }
