@@ -113,7 +113,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                     {
                         if (!string.IsNullOrEmpty(tarKey))
                         {
-                            if (tarKey.Contains(key) || object.Equals(inputKeyList, GlobalConstants.HELLOKEY))
+                            if (tarKey.Contains(key) || string.Equals(tarKey, GlobalConstants.HELLOKEY))
                             {
                                 // Add the split logo producing precise match and avoid match mistake.
                                 // Abc can not match Abcd and Abcd will not match Abc
@@ -166,6 +166,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                         {
                             collectionAfterKeyFilter = messageCollection;
                             result = true;
+                            break;
                         }
 
                         foreach (string key in keyList)
