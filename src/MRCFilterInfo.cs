@@ -218,7 +218,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
 
         public override int GetHashCode()
         {
-            int hash = _queryInfos != null ? _queryInfos.GetHashCode() : 0;
+            int hash = _queryInfos != null ? _queryInfos.Count : 0;
             hash = (hash * 397) ^ _start.GetHashCode();
             hash = (hash * 397) ^ _end.GetHashCode();
             hash = (hash * 397) ^ _lastReceived.GetHashCode();

@@ -103,6 +103,11 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             Assert.True(MLSKeysOperation<MRCLogMessage>.IsMatch(all, batch.Single()));
             Assert.True(MLSKeysOperation<MRCLogMessage>.IsMatch(all, ref batch));
             Assert.Same(original, batch);
+
+            MLSKeysOperation<MRCLogMessage>.GenerateSubNode(all, "Mud");
+            Assert.True(MLSKeysOperation<MRCLogMessage>.IsMatch(all, ref batch));
+            Assert.Same(original, batch);
+            Assert.Single(batch);
         }
 
         [Fact]
@@ -236,6 +241,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             MessageConverter.GetBytes(first);
 
             Assert.True(first.Equals((object)second));
+            Assert.Equal(first.GetHashCode(), second.GetHashCode());
             Assert.True(first.EqualsExceptBoolean(second));
             Assert.False(first.Equals(new object()));
             Assert.False(first.Equals((MRCFilterInfo)null));
