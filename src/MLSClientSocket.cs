@@ -67,8 +67,9 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                         }
                         
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        MLSEventLog.InternalInstance.WriteLog(string.Format("[Client Socket] Error occurs when try to resolve {0}:\n {1}", _ipAddress, ex.Message), System.Diagnostics.TraceEventType.Error);
                         needConnection = false;
                     }
                     if (needConnection)

@@ -167,7 +167,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                 int read = socket.Receive(buffer, offset, buffer.Length - offset, SocketFlags.None);
                 if (read == 0)
                 {
-                    break;
+                    throw new SocketException((int)SocketError.ConnectionReset);
                 }
                 offset += read;
             }

@@ -67,8 +67,13 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
 
         private static byte[] Send(int port, byte[] request)
         {
+            return Send("localhost", port, request);
+        }
+
+        private static byte[] Send(string host, int port, byte[] request)
+        {
             MLSClientSocket client = new MLSClientSocket(GlobalConstants.SIZEPACKETSIZE, GlobalConstants.SIZECOMMAND);
-            client.StartSender("localhost", port);
+            client.StartSender(host, port);
             return client.InvokeSyncRequest(new SendPacket { Data = request });
         }
 
@@ -121,6 +126,22 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
         }
 
         [Fact]
+        public void RequestCutShortIsNotAnswered()
+        {
+            int requests = _fixture.Requests;
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+            {
+                socket.Connect(IPAddress.Loopback, GlobalConstants.INTERNALPORT);
+                socket.Send(BitConverter.GetBytes(10));
+                socket.Send(Encoding.UTF8.GetBytes("ECHO"));
+                socket.Shutdown(SocketShutdown.Send);
+
+                Assert.Equal(0, socket.Receive(new byte[16]));
+            }
+            Assert.Equal(requests, _fixture.Requests);
+        }
+
+        [Fact]
         public void NoServerGivesNullAndALoggedError()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -130,6 +151,9 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
 
             Assert.Null(Send(freePort, Encoding.UTF8.GetBytes("ECHO anybody")));
             Assert.True(TraceRecorder.Has("Error: [Client Socket] Error occurs when try to handle sync socket:\n Connection refused"));
+
+            Assert.Null(Send("no-such-host.invalid", freePort, Encoding.UTF8.GetBytes("ECHO anybody")));
+            Assert.True(TraceRecorder.Has("Error: [Client Socket] Error occurs when try to resolve no-such-host.invalid:\n"));
         }
     }
 }
