@@ -191,7 +191,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Persistent
                     cacheStatus = (CacheInformation)serializer.Deserialize(sr);
                 }
 
-                CacheDetail detail = cacheStatus.Details.Single(x => x.UID == id);
+                CacheDetail detail = cacheStatus.Details.SingleOrDefault(x => x.UID == id);
                 if (detail == null)
                 {
                     return false;
@@ -249,7 +249,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Persistent
                     cacheStatus = (CacheInformation)serializer.Deserialize(sr);
                 }
 
-                CacheDetail detail = cacheStatus.Details.Single(x => x.UID == id);
+                CacheDetail detail = cacheStatus.Details.SingleOrDefault(x => x.UID == id);
                 if (detail == null)
                 {
                     return false;

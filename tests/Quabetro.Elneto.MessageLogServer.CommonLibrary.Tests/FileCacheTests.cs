@@ -41,6 +41,16 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             get { return File.Exists(FileName); }
         }
 
+        public bool AppendToBatch(string id, List<LogMessage> messages)
+        {
+            return AppendMessages(id, messages);
+        }
+
+        public bool ReplaceBatch(string id, List<LogMessage> messages)
+        {
+            return UpdateMessages(id, messages);
+        }
+
         protected override string ParentFolder
         {
             get { return _folder; }
@@ -98,6 +108,25 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
                 Assert.False(File.Exists(Path.Combine(cache.CacheFolder, stored)));
                 Assert.True(File.Exists(Path.Combine(Directory.GetDirectories(cache.CacheFolder).Single(), stored)));
                 Assert.Equal(new[] { "mud low" }, Texts(cache.LoadMessage()));
+            }
+        }
+
+        [Fact]
+        public void BatchesAreAppendedToAndReplacedByTheirIdAndAnUnknownIdIsRefused()
+        {
+            using (MessageCache cache = new MessageCache())
+            {
+                cache.PersistentMessage(Batch("pump started"));
+                cache.PersistentMessage(Batch("mud low"));
+                List<PersistentInfo<List<LogMessage>>> pending = cache.LoadMessage();
+
+                Assert.True(cache.AppendToBatch(pending[0].ID, Batch("pump stopped")));
+                Assert.True(cache.ReplaceBatch(pending[1].ID, Batch("mud high")));
+                Assert.False(cache.AppendToBatch("unknown", Batch("lost")));
+                Assert.False(cache.ReplaceBatch("unknown", Batch("lost")));
+
+                Assert.Equal(new[] { "pump started,pump stopped", "mud high" }, Texts(cache.LoadMessage()));
+                Assert.Equal(new[] { 2, 1 }, cache.Details.Select(x => x.RecordCount));
             }
         }
 
