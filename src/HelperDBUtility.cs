@@ -378,8 +378,9 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
                                 (MLSMessageTypes)Enum.Parse(typeof(MLSMessageTypes), HelperDBUtility.GetValue(reader, FIELD_MESSAGETYPE), true);
                             if (hasHelpType && Enum.IsDefined(typeof(HelpTypes), helpType))
                             {
-                                HelpType hptype = new HelpType();
+                                HelpType hptype = new HelpType(helpType);
                                 HelperDBUtility.ExecuteAccessQuery(String.Format(HelperDBUtility.QUERYHELPTYPE, helpType), helpType, ref hptype);
+                                value.HelpType = hptype;
                             }
                             ColorSchema schema = new ColorSchema
                                 {
@@ -628,6 +629,7 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary
             if (regKey != null)
             {
                 string regValue = (string) regKey.GetValue(REG_KEY_VALUENAME);
+                regKey.Close();
                 if (!string.IsNullOrEmpty(regValue))
                 {
                     StrPath = string.Format(StrPath, regValue, DBName);

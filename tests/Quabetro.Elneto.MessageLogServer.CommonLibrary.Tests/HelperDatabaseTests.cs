@@ -52,6 +52,10 @@ namespace Quabetro.Elneto.MessageLogServer.CommonLibrary.Tests
             Assert.Equal(HelpTypes.PDF, failed.HelpType.Type);
             Assert.Equal(string.Empty, failed.HelpPath);
 
+            MessageCodeContext queried = new MessageCodeContext(1002);
+            Assert.True(HelperDBUtility.ExecuteAccessQuery(string.Format(HelperDBUtility.QUERYSTANDARDMESSAGESTRING, 1002), 1002, ref queried));
+            Assert.Equal(new object[] { HelpTypes.PDF, "reader.exe" }, new object[] { queried.HelpType.Type, queried.HelpType.Editor });
+
             MessageCodeContext idle = HelperDBUtility.GetStandardMessageFromHelperDB(1003);
             Assert.Equal(new object[] { "Pump idle", MLSMessageTypes.Warning }, new object[] { idle.Message, idle.MessageType });
             Assert.Null(idle.HelpType);
